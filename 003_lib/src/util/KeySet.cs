@@ -1,0 +1,70 @@
+namespace lib.util
+{
+    using System;
+    using System.Collections;
+    using System.Runtime.CompilerServices;
+
+    [Serializable]
+    public class KeySet
+    {
+        private IDictionary data = new Hashtable();
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void addOneKey(object a_key)
+        {
+            lock (this)
+            {
+                if (!this.data.Contains(a_key))
+                {
+                    this.data[a_key] = 1;
+                }
+                else
+                {
+                    int num = (int)this.data[a_key];
+                    this.data[a_key] = num + 1;
+                }
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public IDictionary getAllKeys()
+        {
+            return new Hashtable(this.data);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public int getKeyCount(object a_key)
+        {
+            lock (this)
+            {
+                if (!this.data.Contains(a_key))
+                {
+                    return 0;
+                }
+                return (int)this.data[a_key];
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void removeAllKeys()
+        {
+            lock (this)
+            {
+                this.data.Clear();
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void removeOneKey(object a_key)
+        {
+            lock (this)
+            {
+                if (this.data.Contains(a_key))
+                {
+                    int num = (int)this.data[a_key];
+                    this.data[a_key] = (num > 0) ? (num - 1) : 0;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Threading;
+
+namespace lib.util{
+	public class TimerProcess{
+		private ITimerProcess func;
+		private AutoResetEvent ready=new AutoResetEvent(false);
+		private bool quit=true;
+		public TimerProcess(ITimerProcess a_func){
+			func=a_func;
+		}
+		public bool isStarted(){
+			return !quit;
+		}
+		public void endProcess(){
+			quit=true;
+			ready.Set();
+		}
+		private void debugOut(object a_msg, params object[] a_param){
+			Library.debugOut(this, a_msg, a_param);
+		}
+		public void start(){
+			if (!isStarted()){
+				quit=false;
+				Thread t=new Thread(new ThreadStart(run));
+        t.Start();
+			}else{
+				debugOut("timer already started");
+			}
+		}
+
+    public void runFunc(){
+      func.run();
+    }
+    public void requestRun(){
+      ready.Set();
+    }
+    private void run(){
+      while (!quit) {
+        try {
+          int d = func.getInterval();
+          if (d >= 0) {
+            ready.WaitOne(d, true);
+          } else {
+            ready.WaitOne();
+          }
+          if (!quit) {
+            func.run();
+          }
+        } catch (Exception e) {
+          Library.errHandle(this, e);
+        }
+      }
+    }
+  }
+}
