@@ -13,7 +13,7 @@ using lib.info;
 
 namespace lib.util
 {
-    public class ClientLib
+    public static class ClientLib
     {
         private static IDictionary imageCache = new Hashtable();
         private static IDictionary iconCache = new Hashtable();
@@ -100,7 +100,7 @@ namespace lib.util
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void errHandle(object a_sender, Exception a_exception)
+        public static void errHandle(this object a_sender, Exception a_exception)
         {
             Library.errHandle(a_sender, a_exception);
             Form form = findForm(a_sender);
@@ -203,7 +203,7 @@ namespace lib.util
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void unbindControlDataSource(Control a_control, string a_bindname)
+        public static void unbindControlDataSource(this Control a_control, string a_bindname)
         {
             if (a_control.DataBindings[a_bindname] != null)
             {
@@ -212,7 +212,7 @@ namespace lib.util
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void bindControlDataSource(Control a_control, string a_bindname, object a_datasource, string a_datamember)
+        public static void bindControlDataSource(this Control a_control, string a_bindname, object a_datasource, string a_datamember)
         {
             try
             {
@@ -256,7 +256,7 @@ namespace lib.util
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string getLocalizedString(IComponent a_control, string a_text)
+        public static string getLocalizedString(this IComponent a_control, string a_text)
         {
             if (isDesignMode(a_control))
             {

@@ -96,11 +96,11 @@ namespace lib.ui.appform
             // 
             this.datasetControl.clearAfterSave = false;
             this.datasetControl.controlKey = "CCY";
-            this.datasetControl.editStyle = lib.ui.UIDataSetControlEditStyle.MultipleMasterRecord;
+            this.datasetControl.editStyle = UIDataSetControlEditStyle.MultipleMasterRecord;
             this.datasetControl.openWhenInit = true;
-            this.datasetControl.DataSetSaveAfter += new lib.ui.UIDataSetControl.UIDataSetControlDataSetEventHandler(this.datasetControl_DataSetSaveAfter);
-            this.datasetControl.DataSetClearAfter += new lib.ui.UIDataSetControl.UIDataSetControlDataSetEventHandler(this.datasetControl_DataSetClearAfter);
-            this.datasetControl.DataSetSaveBefore += new lib.ui.UIDataSetControl.UIDataSetControlDataSetCancelEventHandler(this.datasetControl_DataSetSaveBefore);
+            this.datasetControl.DataSetSaveAfter += new UIDataSetControl.UIDataSetControlDataSetEventHandler(this.datasetControl_DataSetSaveAfter);
+            this.datasetControl.DataSetClearAfter += new UIDataSetControl.UIDataSetControlDataSetEventHandler(this.datasetControl_DataSetClearAfter);
+            this.datasetControl.DataSetSaveBefore += new UIDataSetControl.UIDataSetControlDataSetCancelEventHandler(this.datasetControl_DataSetSaveBefore);
             // 
             // tbNew
             // 

@@ -79,10 +79,10 @@ namespace lib.ui.appform {
       // 
       this.datasetControl.clearAfterSave = false;
       this.datasetControl.controlKey = "CODE_TABLE";
-      this.datasetControl.editStyle = lib.ui.control.UIDataSetControlEditStyle.MultipleMasterRecord;
+      this.datasetControl.editStyle = UIDataSetControlEditStyle.MultipleMasterRecord;
       this.datasetControl.openWhenInit = true;
-      this.datasetControl.DataSetOpenBefore += new lib.ui.control.UIDataSetControl.UIDataSetControlDataSetCancelEventHandler(this.DataSetControl_DataSetOpenBefore);
-      this.datasetControl.DataSetSaveBefore += new lib.ui.control.UIDataSetControl.UIDataSetControlDataSetCancelEventHandler(this.DataSetControl_DataSetSaveBefore);
+      this.datasetControl.DataSetOpenBefore += new UIDataSetControl.UIDataSetControlDataSetCancelEventHandler(this.DataSetControl_DataSetOpenBefore);
+      this.datasetControl.DataSetSaveBefore += new UIDataSetControl.UIDataSetControlDataSetCancelEventHandler(this.DataSetControl_DataSetSaveBefore);
       // 
       // tbNew
       // 

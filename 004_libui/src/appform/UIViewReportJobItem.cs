@@ -91,7 +91,7 @@ namespace lib.ui.appform
             this.datasetControl.controlKey = "REPORT_JOB_ITEM";
             this.datasetControl.keyFieldControls.AddRange(new lib.ui.collection.ControlComponent[] {
             this.controlComponent1});
-            this.datasetControl.DataSetClearAfter += new lib.ui.control.UIDataSetControl.UIDataSetControlDataSetEventHandler(this.datasetControl_DataSetClearAfter);
+            this.datasetControl.DataSetClearAfter += new UIDataSetControl.UIDataSetControlDataSetEventHandler(this.datasetControl_DataSetClearAfter);
             // 
             // tbCopyNew
             // 

@@ -89,7 +89,7 @@ namespace lib.ui.appform
             //
             this.datasetControl.clearAfterSave = false;
             this.datasetControl.controlKey = "SYS_FEATURE";
-            this.datasetControl.editStyle = lib.ui.UIDataSetControlEditStyle.MultipleMasterRecord;
+            this.datasetControl.editStyle = UIDataSetControlEditStyle.MultipleMasterRecord;
             this.datasetControl.openWhenInit = true;
             //
             // tbNew

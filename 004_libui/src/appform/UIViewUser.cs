@@ -222,10 +222,10 @@ namespace lib.ui.appform
 			this.datasetControl.controlKey = "USER";
 			this.datasetControl.keyFieldControls.AddRange(new lib.ui.collection.ControlComponent[] {
 																													   this.controlComponent1});
-			this.datasetControl.DataSetSaveAfter += new lib.ui.control.UIDataSetControl.UIDataSetControlDataSetEventHandler(this.datasetControl_DataSetSaveAfter);
-			this.datasetControl.DataSetClearAfter += new lib.ui.control.UIDataSetControl.UIDataSetControlDataSetEventHandler(this.datasetControl_DataSetClearAfter);
-			this.datasetControl.DataSetOpenAfter += new lib.ui.control.UIDataSetControl.UIDataSetControlDataSetEventHandler(this.datasetControl_DataSetOpenAfter);
-			this.datasetControl.DataSetSaveBefore += new lib.ui.control.UIDataSetControl.UIDataSetControlDataSetCancelEventHandler(this.datasetControl_DataSetSaveBefore);
+			this.datasetControl.DataSetSaveAfter += new UIDataSetControl.UIDataSetControlDataSetEventHandler(this.datasetControl_DataSetSaveAfter);
+			this.datasetControl.DataSetClearAfter += new UIDataSetControl.UIDataSetControlDataSetEventHandler(this.datasetControl_DataSetClearAfter);
+			this.datasetControl.DataSetOpenAfter += new UIDataSetControl.UIDataSetControlDataSetEventHandler(this.datasetControl_DataSetOpenAfter);
+			this.datasetControl.DataSetSaveBefore += new UIDataSetControl.UIDataSetControlDataSetCancelEventHandler(this.datasetControl_DataSetSaveBefore);
 			// 
 			// customTaskActions
 			// 
@@ -802,7 +802,7 @@ namespace lib.ui.appform
 			return policy;
 		}
 
-		private void datasetControl_DataSetOpenAfter(object sender, lib.ui.control.UIDataSetControl.UIDataSetControlDataSetEventArgs e)
+		private void datasetControl_DataSetOpenAfter(object sender, UIDataSetControlDataSetEventArgs e)
 		{
 			// update function access
 			initFuncAccessTree();
@@ -882,7 +882,7 @@ namespace lib.ui.appform
 		}
 
 		//===================================================
-		private void datasetControl_DataSetSaveBefore(object sender, lib.ui.control.UIDataSetControl.UIDataSetControlDataSetCancelEventArgs e)
+		private void datasetControl_DataSetSaveBefore(object sender, UIDataSetControlDataSetCancelEventArgs e)
 		{
 			updateFuncAccessTable();
 			DataRow userRow = tableUsers.Rows[0];
@@ -906,7 +906,7 @@ namespace lib.ui.appform
 		{
 		}
 
-		private void datasetControl_DataSetClearAfter(object sender, lib.ui.control.UIDataSetControl.UIDataSetControlDataSetEventArgs e)
+		private void datasetControl_DataSetClearAfter(object sender, UIDataSetControlDataSetEventArgs e)
 		{
 			// function tree
 			initFuncAccessTree();
@@ -948,7 +948,7 @@ namespace lib.ui.appform
 			this.funcTree.Enabled = !cbAllFunc.Checked;
 		}
 
-		private void datasetControl_DataSetSaveAfter(object sender, lib.ui.control.UIDataSetControl.UIDataSetControlDataSetEventArgs e)
+		private void datasetControl_DataSetSaveAfter(object sender, UIDataSetControlDataSetEventArgs e)
 		{
 			// Customization: after save 
 			

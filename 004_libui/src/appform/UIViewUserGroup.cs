@@ -20,7 +20,7 @@ namespace lib.ui.appform
 	/// <summary>
 	/// Summary description for UIViewUserGroup.
 	/// </summary>
-	public class UIViewUserGroup : lib.ui.control.UIControlFormView
+	public class UIViewUserGroup : UIControlFormView
 	{
 		private lib.ui.control.UILabel uiLabel1;
 		private lib.ui.control.UILabel uiLabel2;
@@ -143,10 +143,10 @@ namespace lib.ui.appform
 			this.datasetControl.controlKey = "USER_GROUP";
 			this.datasetControl.keyFieldControls.AddRange(new lib.ui.collection.ControlComponent[] {
 																										this.controlComponent1});
-			this.datasetControl.DataSetSaveAfter += new lib.ui.control.UIDataSetControl.UIDataSetControlDataSetEventHandler(this.datasetControl_DataSetSaveAfter);
-			this.datasetControl.DataSetClearAfter += new lib.ui.control.UIDataSetControl.UIDataSetControlDataSetEventHandler(this.uiControl_DataSetClearAfter);
-			this.datasetControl.DataSetOpenAfter += new lib.ui.control.UIDataSetControl.UIDataSetControlDataSetEventHandler(this.uiControl_DataSetOpenAfter);
-			this.datasetControl.DataSetSaveBefore += new lib.ui.control.UIDataSetControl.UIDataSetControlDataSetCancelEventHandler(this.uiControl_DataSetSaveBefore);
+			this.datasetControl.DataSetSaveAfter += new UIDataSetControl.UIDataSetControlDataSetEventHandler(this.datasetControl_DataSetSaveAfter);
+			this.datasetControl.DataSetClearAfter += new UIDataSetControl.UIDataSetControlDataSetEventHandler(this.uiControl_DataSetClearAfter);
+			this.datasetControl.DataSetOpenAfter += new UIDataSetControl.UIDataSetControlDataSetEventHandler(this.uiControl_DataSetOpenAfter);
+			this.datasetControl.DataSetSaveBefore += new UIDataSetControl.UIDataSetControlDataSetCancelEventHandler(this.uiControl_DataSetSaveBefore);
 			// 
 			// uiButton1
 			// 

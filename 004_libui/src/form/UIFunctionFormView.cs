@@ -633,9 +633,9 @@ namespace lib.ui.form
 		private void InitializeComponent()
 		{
             this.components = new System.ComponentModel.Container();
-            this.basicTaskActions = new lib.ui.control.UITaskActions(this.components);
-            this.tbExit = new lib.ui.control.UITaskAction(this.components);
-            this.customTaskActions = new lib.ui.control.UITaskActions(this.components);
+            this.basicTaskActions = new lib.ui.form.UITaskActions(this.components);
+            this.tbExit = new lib.ui.form.UITaskAction(this.components);
+            this.customTaskActions = new lib.ui.form.UITaskActions(this.components);
             this.dummyView = new lib.ui.control.UIView();
             this.defaultContextMenu = new lib.ui.control.UIContextMenu();
             this.menuLockWindow = new System.Windows.Forms.MenuItem();
@@ -661,7 +661,7 @@ namespace lib.ui.form
             // 
             // basicTaskActions
             // 
-            this.basicTaskActions.actions.AddRange(new lib.ui.control.UITaskAction[] {
+            this.basicTaskActions.actions.AddRange(new lib.ui.form.UITaskAction[] {
             this.tbExit});
             // 
             // tbExit
