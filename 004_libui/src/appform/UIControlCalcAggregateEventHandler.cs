@@ -1,0 +1,6 @@
+using System;
+
+namespace lib.ui.appform
+{
+	public delegate void UIControlCalcAggregateEventHandler(object sender, UIControlCalcAggregateEventArgs e);
+}
