@@ -163,12 +163,12 @@ namespace lib.info {
 			Library.showAssemblyInfo("ClientInfo");
         }	
         [MethodImpl(MethodImplOptions.NoInlining)]
-		public static object initSetupSetting()
+		public static IDictionary initSetupSetting()
 		{
 			IDBEngine t_db_engine = (IDBEngine)ObjectRepository.getServerService( ServiceNames.DB_ENGINE);
 			CurrentDBEngine = new DBEngineCache(t_db_engine);
 			if (ClientSetupSetting != null) {
-				return ClientSetupSetting.initSetupSetting();
+				return (IDictionary)ClientSetupSetting.initSetupSetting();
 			} else {
 				return null;
 			}
@@ -196,6 +196,10 @@ namespace lib.info {
         }
 
         
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void setLookupStationCache( string a_key, ParameterRow a_row, SqlParameterRow a_replace_row) {
+            setLookupStationCache(a_key, a_row, a_replace_row, null);
+        }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void setLookupStationCache( string a_key, ParameterRow a_row, SqlParameterRow a_replace_row, DataTable a_table) {
             ParameterRow tmp_prow = new ParameterRow();

@@ -9,7 +9,7 @@ using lib.util;
 namespace lib.proxy
 {
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Reliability", "CA2004:RemoveCallsToGCKeepAlive")]
-    public class DBEngineProxyImpl : IDBEngine
+    public class DBEngineProxyImpl : IDBEngine, IService
     {
         string serviceName;
         DBEngineProxy service;

@@ -118,7 +118,7 @@ public class DBEngineProxy : AbstractServiceImpl
 	}
 }
 
-public class EmailServiceProxyImpl : IEmailService
+public class EmailServiceProxyImpl : IEmailService, IService
 {
 	string serviceName;
 	EmailServiceProxy service;
@@ -324,7 +324,7 @@ public class EmailServiceProxy : AbstractServiceImpl
 	}
 }
 
-public class FaxServiceProxyImpl : IFaxService
+public class FaxServiceProxyImpl : IFaxService, IService
 {
 	string serviceName;
 	FaxServiceProxy service;

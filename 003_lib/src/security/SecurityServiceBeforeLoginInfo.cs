@@ -1,4 +1,3 @@
-using GemBox.Spreadsheet;
 using System;
 using System.Data.Common;
 using System.Xml.Serialization;

@@ -253,7 +253,7 @@ namespace lib.service{
 			INamingService l_service = connectNamingService(l_host, l_port);
 
 			//取得Cache的服務資訊
-			RemoteInfo[] l_infos = l_service.getAllServiceInfo();
+			IList l_infos = l_service.getAllServiceInfo();
 			foreach (RemoteInfo l_info in l_infos) {
 				try {
 					debugOut("proload application server object "+l_info.serviceName);

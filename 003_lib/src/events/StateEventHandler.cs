@@ -1,0 +1,4 @@
+namespace lib.events
+{
+	public delegate void StateEventHandler(object a_sender, StateEventArgs a_arg);
+}

@@ -1,0 +1,7 @@
+namespace lib.service
+{
+	public interface ISeqGenerator : IService
+	{
+		decimal getNextKey(string a_key);
+	}
+}

@@ -1,0 +1,9 @@
+namespace lib.streaming
+{
+	public enum SocketConnectorProtocol
+	{
+		Tcp,
+		Udp,
+		UdpBoardcast
+	}
+}
