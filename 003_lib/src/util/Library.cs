@@ -595,8 +595,8 @@ namespace lib.util
 		}
 
 		/// <summary>
-		/// a_files_version: library name -> server version text; throws VersionTooOldException
-		/// when a loaded library of that name is older
+		/// a_files_version: library name ("lib.common" or "lib.common.dll") -> server version text;
+		/// throws VersionTooOldException when the loaded library of that name is older
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void checkVersion(IDictionary a_files_version)
@@ -604,12 +604,13 @@ namespace lib.util
 			if (a_files_version == null) return;
 			foreach (DictionaryEntry l_entry in a_files_version)
 			{
-				string l_name = Path.GetFileNameWithoutExtension(l_entry.Key.ToString());
+				string l_name = Regex.Replace(l_entry.Key.ToString(), @"\.(dll|exe)$", "", RegexOptions.IgnoreCase);
+				Version l_server;
+				if (!Version.TryParse(toString(l_entry.Value), out l_server)) continue;
 				foreach (Assembly l_asm in AppDomain.CurrentDomain.GetAssemblies())
 				{
 					if (!string.Equals(l_asm.GetName().Name, l_name, StringComparison.OrdinalIgnoreCase)) continue;
 					Version l_client = l_asm.GetName().Version;
-					Version l_server = new Version(toString(l_entry.Value));
 					if (l_client < l_server) throw new VersionTooOldException(l_name, l_server.ToString(), l_client.ToString());
 				}
 			}
