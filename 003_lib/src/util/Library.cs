@@ -93,7 +93,6 @@ namespace lib.util
 			consoleWriter = new StreamWriter(new ConsoleFileStream(l_path, FileMode.Append));
 			consoleWriter.AutoFlush = true;
 			Console.SetOut(consoleWriter);
-			Console.SetError(consoleWriter);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -101,7 +100,6 @@ namespace lib.util
 		{
 			if (consoleWriter == null) return;
 			Console.SetOut(standardOut);
-			Console.SetError(standardOut);
 			consoleWriter.Close();
 			consoleWriter = null;
 		}
