@@ -60,8 +60,14 @@ namespace lib.data
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string[] getParameterNames()
         {
-            string[] l_names = new string[parameters.Count];
-            parameters.Keys.CopyTo(l_names, 0);
+            return sortedNames(parameters);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static string[] sortedNames(Hashtable a_table)
+        {
+            string[] l_names = new string[a_table.Count];
+            a_table.Keys.CopyTo(l_names, 0);
             Array.Sort(l_names, StringComparer.Ordinal);
             return l_names;
         }

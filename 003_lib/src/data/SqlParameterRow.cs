@@ -42,10 +42,7 @@ namespace lib.data
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string[] getSqlReplaceParameterNames()
         {
-            string[] l_names = new string[replaceParameters.Count];
-            replaceParameters.Keys.CopyTo(l_names, 0);
-            Array.Sort(l_names, StringComparer.Ordinal);
-            return l_names;
+            return ParameterRow.sortedNames(replaceParameters);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
