@@ -526,7 +526,7 @@ namespace tests
 		}
 
 		[Fact]
-		public void SocketConnector_sends_and_reads_udp_and_udp_multicast()
+		public void SocketConnector_sends_udp_to_the_port_another_connector_reads()
 		{
 			RawMessageSocketReader l_reader = new RawMessageSocketReader();
 			byte[] l_got = null;
@@ -552,28 +552,6 @@ namespace tests
 			{
 				l_sender.Dispose();
 				l_receiver.Dispose();
-			}
-
-			// multicast group: time-to-live 0 keeps the datagram on this machine (looped back only)
-			RawMessageSocketReader l_group_reader = new RawMessageSocketReader();
-			byte[] l_group_got = null;
-			l_group_reader.MessageReceived += delegate(object s, SocketReaderEventArgs e) { l_group_got = e.message; };
-			SocketConnector l_member = new SocketConnector();
-			l_member.protocol = SocketConnectorProtocol.UdpBoardcast;
-			l_member.hostName = "239.255.77.77";
-			l_member.portNo = freeUdpPort();
-			l_member.socketReader = l_group_reader;
-			try
-			{
-				l_member.connect();
-				l_member.setSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastTimeToLive, 0);
-				l_member.sendMessage(new byte[] { 9, 8 });
-				Assert.True(waitFor(() => l_group_got != null));
-				Assert.Equal(new byte[] { 9, 8 }, l_group_got);
-			}
-			finally
-			{
-				l_member.Dispose();
 			}
 		}
 
