@@ -1,0 +1,120 @@
+// Stand-in for the vendor grid's cell editors, built on DataGridView cells: a check box that shows
+// the column's own true/false values (e.g. "Y"/"N"; Mono's DataGridViewCheckBoxCell ignores TrueValue),
+// a text cell with an ellipsis button, and a date cell edited with a DateTimePicker.
+using System;
+using System.Drawing;
+using System.Globalization;
+using System.Windows.Forms;
+
+namespace Janus.Windows.GridEX
+{
+	/// <summary>Paints a check box checked when the value equals the column's CheckBoxTrueValue; GridEX toggles it.</summary>
+	internal class CheckCell : DataGridViewTextBoxCell
+	{
+		internal GridEXColumn column;
+
+		public override object Clone()
+		{
+			CheckCell c = (CheckCell)base.Clone();
+			c.column = column;
+			return c;
+		}
+
+		protected override void Paint(Graphics g, Rectangle clip, Rectangle bounds, int rowIndex, DataGridViewElementStates state,
+			object value, object formattedValue, string errorText, DataGridViewCellStyle style,
+			DataGridViewAdvancedBorderStyle border, DataGridViewPaintParts parts)
+		{
+			base.Paint(g, clip, bounds, rowIndex, state, value, "", errorText, style, border, parts);
+			if (column == null) return;
+			Rectangle r = new Rectangle(bounds.X + (bounds.Width - 13) / 2, bounds.Y + (bounds.Height - 13) / 2, 13, 13);
+			ControlPaint.DrawCheckBox(g, r, GridEX.sameValue(value, column.CheckBoxTrueValue) ? ButtonState.Checked | ButtonState.Flat : ButtonState.Flat);
+		}
+	}
+
+	/// <summary>A text cell with a "..." button at its right edge; GridEX raises ColumnButtonClick on it.</summary>
+	internal class EllipsisCell : DataGridViewTextBoxCell
+	{
+		internal const int buttonWidth = 18;
+
+		protected override void Paint(Graphics g, Rectangle clip, Rectangle bounds, int rowIndex, DataGridViewElementStates state,
+			object value, object formattedValue, string errorText, DataGridViewCellStyle style,
+			DataGridViewAdvancedBorderStyle border, DataGridViewPaintParts parts)
+		{
+			base.Paint(g, clip, bounds, rowIndex, state, value, formattedValue, errorText, style, border, parts);
+			Rectangle r = new Rectangle(bounds.Right - buttonWidth - 1, bounds.Y + 1, buttonWidth, bounds.Height - 3);
+			ControlPaint.DrawButton(g, r, ButtonState.Normal);
+			TextRenderer.DrawText(g, "...", style.Font, r, SystemColors.ControlText, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+		}
+
+		internal static bool onButton(int a_cellWidth, int a_x)
+		{
+			return a_x >= a_cellWidth - buttonWidth - 1;
+		}
+	}
+
+	/// <summary>A date cell edited with a DateTimePicker.</summary>
+	internal class CalendarCell : DataGridViewTextBoxCell
+	{
+		public override Type EditType { get { return typeof(CalendarEditingControl); } }
+
+		public override void InitializeEditingControl(int rowIndex, object initialValue, DataGridViewCellStyle style)
+		{
+			base.InitializeEditingControl(rowIndex, initialValue, style);
+			CalendarEditingControl c = DataGridView.EditingControl as CalendarEditingControl;
+			if (c == null) return;
+			string f = style.Format;
+			if (string.IsNullOrEmpty(f) || f == "d") c.Format = DateTimePickerFormat.Short;
+			else
+			{
+				c.Format = DateTimePickerFormat.Custom;
+				c.CustomFormat = f.Length == 1 ? CultureInfo.CurrentCulture.DateTimeFormat.GetAllDateTimePatterns(f[0])[0] : f;
+			}
+			object v = Value;
+			c.Value = v is DateTime ? (DateTime)v : DateTime.Today;
+		}
+	}
+
+	internal class CalendarEditingControl : DateTimePicker, IDataGridViewEditingControl
+	{
+		private bool valueChanged;
+
+		public DataGridView EditingControlDataGridView { get; set; }
+		public int EditingControlRowIndex { get; set; }
+		public bool EditingControlValueChanged { get { return valueChanged; } set { valueChanged = value; } }
+		public Cursor EditingPanelCursor { get { return base.Cursor; } }
+		public bool RepositionEditingControlOnValueChange { get { return false; } }
+
+		public object EditingControlFormattedValue
+		{
+			get { return Format == DateTimePickerFormat.Custom ? Value.ToString(CustomFormat) : Value.ToShortDateString(); }
+			set
+			{
+				DateTime d;
+				if (value is string && DateTime.TryParse((string)value, out d)) Value = d;
+			}
+		}
+
+		public object GetEditingControlFormattedValue(DataGridViewDataErrorContexts context) { return EditingControlFormattedValue; }
+
+		public void ApplyCellStyleToEditingControl(DataGridViewCellStyle style) { Font = style.Font; }
+
+		public bool EditingControlWantsInputKey(Keys key, bool dataGridViewWantsInputKey)
+		{
+			switch (key & Keys.KeyCode)
+			{
+				case Keys.Left: case Keys.Right: case Keys.Up: case Keys.Down: case Keys.Home: case Keys.End:
+					return true;
+			}
+			return !dataGridViewWantsInputKey;
+		}
+
+		public void PrepareEditingControlForEdit(bool selectAll) { }
+
+		protected override void OnValueChanged(EventArgs e)
+		{
+			valueChanged = true;
+			if (EditingControlDataGridView != null) EditingControlDataGridView.NotifyCurrentCellDirty(true);
+			base.OnValueChanged(e);
+		}
+	}
+}
