@@ -53,6 +53,20 @@ namespace tests
 		}
 
 		[Fact]
+		public void login_token_is_ascii_and_repeatable_on_the_server()
+		{
+			string l_pwd = Library.encryptPassword("SHA1", "amy", "secret");
+			Assert.Equal(l_pwd, Library.encryptPassword("SHA1", "amy", "secret"));
+			Assert.NotEqual(l_pwd, Library.encryptPassword("SHA1", "bob", "secret"));
+			byte[] l_data = Encoding.ASCII.GetBytes("2026-01-02 10:00:00:SHA1:guid:HK:amy");
+			byte[] l_token = Library.encryptBytes(Encoding.ASCII.GetBytes(l_pwd), l_data);
+			// the client sends Encoding.ASCII.GetString of the token: it must survive that
+			Assert.Equal(l_token, Encoding.ASCII.GetBytes(Encoding.ASCII.GetString(l_token)));
+			Assert.Equal(l_token, Library.encryptBytes(Encoding.ASCII.GetBytes(l_pwd), l_data));
+			Assert.NotEqual(l_token, Library.encryptBytes(Encoding.ASCII.GetBytes("NO_PWD"), l_data));
+		}
+
+		[Fact]
 		public void BlowfishCBC_matches_the_published_vector_and_chains_across_calls()
 		{
 			// all-zero key and block: the first CBC block with IV 0 is the plain Blowfish vector
