@@ -262,6 +262,7 @@ namespace Janus.Windows.GridEX
 				n.Tag = c;
 				int index = d != null && d.DataGridView == this ? d.Index : Math.Min(indexOf(c), base.Columns.Count);
 				if (d != null && d.DataGridView == this) base.Columns.Remove(d);
+				n.DisplayIndex = index;
 				base.Columns.Insert(index, n);
 				c.dgvColumn = d = n;
 			}
@@ -303,12 +304,14 @@ namespace Janus.Windows.GridEX
 			for (int i = 0; i < sorted.Length; i++) moveColumn(sorted[i].dgvColumn, i);
 		}
 
-		// Mono's DataGridView ignores DisplayIndex changes, so a column is moved by taking it out and putting it back
+		// Mono's DataGridView shifts display indexes wrongly when one is set on a shown column, so a column
+		// is moved by taking it out, giving it its display index, and putting it back
 		private void moveColumn(DataGridViewColumn d, int a_index)
 		{
 			a_index = Math.Max(0, Math.Min(a_index, base.Columns.Count - 1));
-			if (d.Index == a_index) return;
+			if (d.Index == a_index && d.DisplayIndex == a_index) return;
 			base.Columns.Remove(d);
+			d.DisplayIndex = a_index;
 			base.Columns.Insert(a_index, d);
 		}
 
