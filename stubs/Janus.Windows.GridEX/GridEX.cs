@@ -218,7 +218,7 @@ namespace Janus.Windows.GridEX
 		private static Type cellType(GridEXColumn c)
 		{
 			if (c.isCheckBox) return typeof(CheckCell);
-			if (c.DropDown != null) return typeof(DataGridViewComboBoxCell);
+			if (c.DropDown != null) return typeof(DropDownCell);
 			if (c.ColumnType == ColumnType.Link) return typeof(DataGridViewLinkCell);
 			if (c.ButtonStyle == ButtonStyle.EllipsisButton) return typeof(EllipsisCell);
 			if (c.EditType == EditType.CalendarCombo) return typeof(CalendarCell);
@@ -234,13 +234,14 @@ namespace Janus.Windows.GridEX
 				check.column = c;
 				return check;
 			}
-			if (t == typeof(DataGridViewComboBoxCell))
+			if (t == typeof(DropDownCell))
 			{
-				DataGridViewComboBoxCell combo = new DataGridViewComboBoxCell();
-				combo.DataSource = c.DropDown.view;
-				combo.DisplayMember = c.DropDown.DisplayMember;
-				combo.ValueMember = c.DropDown.ValueMember;
-				return combo;
+				DropDownCell drop = new DropDownCell();
+				drop.dropDown = c.DropDown;
+				drop.DataSource = c.DropDown.view;
+				drop.DisplayMember = c.DropDown.DisplayMember;
+				drop.ValueMember = c.DropDown.ValueMember;
+				return drop;
 			}
 			return (DataGridViewCell)Activator.CreateInstance(t);
 		}
@@ -261,9 +262,11 @@ namespace Janus.Windows.GridEX
 				DataGridViewColumn n = new DataGridViewColumn(createCell(c));
 				n.Tag = c;
 				int index = d != null && d.DataGridView == this ? d.Index : Math.Min(indexOf(c), base.Columns.Count);
+				int row = leaveCurrentCell();
 				if (d != null && d.DataGridView == this) base.Columns.Remove(d);
 				n.DisplayIndex = index;
 				base.Columns.Insert(index, n);
+				backToRow(row);
 				c.dgvColumn = d = n;
 			}
 			d.Name = c.Key;
@@ -310,9 +313,27 @@ namespace Janus.Windows.GridEX
 		{
 			a_index = Math.Max(0, Math.Min(a_index, base.Columns.Count - 1));
 			if (d.Index == a_index && d.DisplayIndex == a_index) return;
+			int row = leaveCurrentCell();
 			base.Columns.Remove(d);
 			d.DisplayIndex = a_index;
 			base.Columns.Insert(a_index, d);
+			backToRow(row);
+		}
+
+		// Mono keeps a stale current-cell column index when columns are taken out, so the grid leaves
+		// the current cell before a column is moved or replaced and comes back to the row afterwards
+		private int leaveCurrentCell()
+		{
+			if (CurrentCell == null) return -1;
+			int row = CurrentCell.RowIndex;
+			CurrentCell = null;
+			return row;
+		}
+
+		private void backToRow(int a_row)
+		{
+			int col = firstVisibleColumn();
+			if (a_row >= 0 && a_row < Rows.Count && col >= 0) CurrentCell = Rows[a_row].Cells[col];
 		}
 
 		internal void applySort()
@@ -582,11 +603,13 @@ namespace Janus.Windows.GridEX
 			OnDeletingRecords(e);
 			if (e.Cancel) return;
 			if (IsCurrentCellInEditMode) CancelEdit();
+			int row = leaveCurrentCell();
 			foreach (DataRowView v in views)
 			{
 				if (v.IsNew) v.CancelEdit();
 				else v.Row.Delete();
 			}
+			backToRow(Math.Min(row, RowCount - 1));
 			if (RecordsDeleted != null) RecordsDeleted(this, EventArgs.Empty);
 		}
 
@@ -902,7 +925,8 @@ namespace Janus.Windows.GridEX
 				if (c == null || busy || !dgv.IsCurrentCellInEditMode) return;
 				DataGridViewCell cell = dgv.Rows[e.RowIndex].Cells[e.ColumnIndex];
 				if (!dgv.IsCurrentCellDirty && !changeRaised && object.Equals(e.FormattedValue, cell.FormattedValue)) return;
-				object initial = cell.Value;
+				DataRowView v = rowView(e.RowIndex);
+				object initial = v != null && v.Row.Table.Columns.Contains(c.DataMember) ? v[c.DataMember] : cell.Value;
 				object value;
 				if (!parse(c, e.FormattedValue, grid.dataType(c), out value))
 				{
@@ -947,13 +971,20 @@ namespace Janus.Windows.GridEX
 				grid.OnCellUpdated(new ColumnActionEventArgs(c));
 			}
 
-			// Mono's cells ignore the style's NullValue: show the column's NullText for an empty value
+			// Mono's cells ignore the style's NullValue and show no text for a drop-down value they have not loaded:
+			// show the column's NullText for an empty value and the drop-down's display text for a value
 			private void formatting(object sender, DataGridViewCellFormattingEventArgs e)
 			{
 				GridEXColumn c = column(e.RowIndex, e.ColumnIndex);
-				if (c != null && c.NullText != null && (e.Value == null || e.Value == DBNull.Value))
+				if (c == null) return;
+				if (c.NullText != null && (e.Value == null || e.Value == DBNull.Value))
 				{
 					e.Value = c.NullText;
+					e.FormattingApplied = true;
+				}
+				else if (c.DropDown != null && e.Value != null && e.Value != DBNull.Value)
+				{
+					e.Value = c.DropDown.displayOf(e.Value);
 					e.FormattingApplied = true;
 				}
 			}

@@ -1,7 +1,8 @@
 // Stand-in for the vendor grid's cell editors, built on DataGridView cells: a check box that shows
 // the column's own true/false values (e.g. "Y"/"N"; Mono's DataGridViewCheckBoxCell ignores TrueValue),
-// a text cell with an ellipsis button, and a date cell edited with a DateTimePicker.
+// a text cell with an ellipsis button, a date cell edited with a DateTimePicker, and a drop-down cell.
 using System;
+using System.Data;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
@@ -115,6 +116,32 @@ namespace Janus.Windows.GridEX
 			valueChanged = true;
 			if (EditingControlDataGridView != null) EditingControlDataGridView.NotifyCurrentCellDirty(true);
 			base.OnValueChanged(e);
+		}
+	}
+
+	/// <summary>Mono gives a combo cell's paint no value until its items are loaded, so the cell paints the display text of the bound value itself.</summary>
+	internal class DropDownCell : DataGridViewComboBoxCell
+	{
+		internal GridEXDropDown dropDown;
+
+		public override object Clone()
+		{
+			DropDownCell c = (DropDownCell)base.Clone();
+			c.dropDown = dropDown;
+			return c;
+		}
+
+		protected override void Paint(Graphics g, Rectangle clip, Rectangle bounds, int rowIndex, DataGridViewElementStates state,
+			object value, object formattedValue, string errorText, DataGridViewCellStyle style,
+			DataGridViewAdvancedBorderStyle border, DataGridViewPaintParts parts)
+		{
+			base.Paint(g, clip, bounds, rowIndex, state, value, "", errorText, style, border, parts);
+			DataRowView row = rowIndex >= 0 && DataGridView != null ? DataGridView.Rows[rowIndex].DataBoundItem as DataRowView : null;
+			if (row != null && row.Row.Table.Columns.Contains(OwningColumn.DataPropertyName)) value = row[OwningColumn.DataPropertyName];
+			if (dropDown == null || value == null || value == DBNull.Value) return;
+			Rectangle r = new Rectangle(bounds.X + 2, bounds.Y, bounds.Width - 20, bounds.Height);
+			Color fore = (state & DataGridViewElementStates.Selected) != 0 ? style.SelectionForeColor : style.ForeColor;
+			TextRenderer.DrawText(g, dropDown.displayOf(value), style.Font, r, fore, TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
 		}
 	}
 }
