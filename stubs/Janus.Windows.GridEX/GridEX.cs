@@ -221,7 +221,6 @@ namespace Janus.Windows.GridEX
 			if (c.DropDown != null) return typeof(DropDownCell);
 			if (c.ColumnType == ColumnType.Link) return typeof(DataGridViewLinkCell);
 			if (c.ButtonStyle == ButtonStyle.EllipsisButton) return typeof(EllipsisCell);
-			if (c.EditType == EditType.CalendarCombo) return typeof(CalendarCell);
 			return typeof(DataGridViewTextBoxCell);
 		}
 

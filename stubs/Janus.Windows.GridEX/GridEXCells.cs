@@ -1,10 +1,10 @@
 // Stand-in for the vendor grid's cell editors, built on DataGridView cells: a check box that shows
 // the column's own true/false values (e.g. "Y"/"N"; Mono's DataGridViewCheckBoxCell ignores TrueValue),
-// a text cell with an ellipsis button, a date cell edited with a DateTimePicker, and a drop-down cell.
+// a text cell with an ellipsis button, and a drop-down cell. (Mono edits every text-box cell with its own
+// text box whatever the cell's EditType, so date cells are text cells whose text is parsed as a date.)
 using System;
 using System.Data;
 using System.Drawing;
-using System.Globalization;
 using System.Windows.Forms;
 
 namespace Janus.Windows.GridEX
@@ -50,72 +50,6 @@ namespace Janus.Windows.GridEX
 		internal static bool onButton(int a_cellWidth, int a_x)
 		{
 			return a_x >= a_cellWidth - buttonWidth - 1;
-		}
-	}
-
-	/// <summary>A date cell edited with a DateTimePicker.</summary>
-	internal class CalendarCell : DataGridViewTextBoxCell
-	{
-		public override Type EditType { get { return typeof(CalendarEditingControl); } }
-
-		public override void InitializeEditingControl(int rowIndex, object initialValue, DataGridViewCellStyle style)
-		{
-			base.InitializeEditingControl(rowIndex, initialValue, style);
-			CalendarEditingControl c = DataGridView.EditingControl as CalendarEditingControl;
-			if (c == null) return;
-			string f = style.Format;
-			if (string.IsNullOrEmpty(f) || f == "d") c.Format = DateTimePickerFormat.Short;
-			else
-			{
-				c.Format = DateTimePickerFormat.Custom;
-				c.CustomFormat = f.Length == 1 ? CultureInfo.CurrentCulture.DateTimeFormat.GetAllDateTimePatterns(f[0])[0] : f;
-			}
-			object v = Value;
-			c.Value = v is DateTime ? (DateTime)v : DateTime.Today;
-		}
-	}
-
-	internal class CalendarEditingControl : DateTimePicker, IDataGridViewEditingControl
-	{
-		private bool valueChanged;
-
-		public DataGridView EditingControlDataGridView { get; set; }
-		public int EditingControlRowIndex { get; set; }
-		public bool EditingControlValueChanged { get { return valueChanged; } set { valueChanged = value; } }
-		public Cursor EditingPanelCursor { get { return base.Cursor; } }
-		public bool RepositionEditingControlOnValueChange { get { return false; } }
-
-		public object EditingControlFormattedValue
-		{
-			get { return Format == DateTimePickerFormat.Custom ? Value.ToString(CustomFormat) : Value.ToShortDateString(); }
-			set
-			{
-				DateTime d;
-				if (value is string && DateTime.TryParse((string)value, out d)) Value = d;
-			}
-		}
-
-		public object GetEditingControlFormattedValue(DataGridViewDataErrorContexts context) { return EditingControlFormattedValue; }
-
-		public void ApplyCellStyleToEditingControl(DataGridViewCellStyle style) { Font = style.Font; }
-
-		public bool EditingControlWantsInputKey(Keys key, bool dataGridViewWantsInputKey)
-		{
-			switch (key & Keys.KeyCode)
-			{
-				case Keys.Left: case Keys.Right: case Keys.Up: case Keys.Down: case Keys.Home: case Keys.End:
-					return true;
-			}
-			return !dataGridViewWantsInputKey;
-		}
-
-		public void PrepareEditingControlForEdit(bool selectAll) { }
-
-		protected override void OnValueChanged(EventArgs e)
-		{
-			valueChanged = true;
-			if (EditingControlDataGridView != null) EditingControlDataGridView.NotifyCurrentCellDirty(true);
-			base.OnValueChanged(e);
 		}
 	}
 
