@@ -33,6 +33,7 @@ namespace Janus.Windows.GridEX
 		private DataGridView card;
 		private CurrencyManager hookedManager;
 		private IBindingList hookedList;
+		private bool onFilterRow;
 
 		public event CancelEventHandler DeletingRecords;
 		public event EventHandler RecordsDeleted;
@@ -460,6 +461,7 @@ namespace Janus.Windows.GridEX
 			}
 			set
 			{
+				onFilterRow = value == filterRowPosition;
 				if (value < 0 || value >= Rows.Count) return;
 				if (card != null) { CurrencyManager m = manager; if (m != null) m.Position = value; return; }
 				int col = CurrentCell != null ? CurrentCell.ColumnIndex : firstVisibleColumn();
@@ -574,13 +576,13 @@ namespace Janus.Windows.GridEX
 			return true;
 		}
 
-		/// <summary>Sets a field of the current record.</summary>
+		/// <summary>Sets a field of the current record (nothing on the filter row, which the stand-in does not have).</summary>
 		public bool SetValue(string a_column, object a_value)
 		{
 			if (card != null && card.IsCurrentCellInEditMode) card.EndEdit();
 			if (IsCurrentCellInEditMode) EndEdit();
 			GridEXRow r = GetRow();
-			if (r == null || r.DataRow == null) return false;
+			if (onFilterRow || r == null || r.DataRow == null) return false;
 			r.setValue(a_column, a_value);
 			return true;
 		}
@@ -774,6 +776,17 @@ namespace Janus.Windows.GridEX
 			Controls.Add(card);
 			card.BringToFront();
 			fillCard();
+		}
+
+		// Mono's cell styles keep the font the grid had when it was made
+		protected override void OnFontChanged(EventArgs e)
+		{
+			base.OnFontChanged(e);
+			DefaultCellStyle.Font = Font;
+			ColumnHeadersDefaultCellStyle.Font = Font;
+			RowTemplate.Height = Font.Height + 9;
+			foreach (DataGridViewRow r in Rows) r.Height = RowTemplate.Height;
+			if (card != null) card.Font = Font;
 		}
 
 		protected override void OnSizeChanged(EventArgs e)
