@@ -1,0 +1,178 @@
+/*
+ * The stand-in server (stubs/server), started as a child process on free loopback ports, driven through
+ * the client's own code: UIViewLogin.loginServer, ObjectRepository, the *ProxyImpl classes and
+ * StreamingSocketConnector.
+ */
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using lib.data;
+using lib.info;
+using lib.security;
+using lib.service;
+using lib.streaming;
+using lib.ui.appform;
+using Xunit;
+
+namespace tests
+{
+	public class StandInServerFixture : IDisposable
+	{
+		public Process server;
+		public int port;
+		string dir = Path.Combine(Path.GetTempPath(), "standin-test-" + Guid.NewGuid().ToString("N"));
+
+		static int freePort()
+		{
+			TcpListener l_listener = new TcpListener(IPAddress.Loopback, 0);
+			l_listener.Start();
+			int l_port = ((IPEndPoint)l_listener.LocalEndpoint).Port;
+			l_listener.Stop();
+			return l_port;
+		}
+
+		public StandInServerFixture()
+		{
+			port = freePort();
+			string l_exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "standin-server.exe");
+			ProcessStartInfo l_start = new ProcessStartInfo("mono", "\"" + l_exe + "\" --port " + port + " --bc-port " + freePort()
+				+ " --smtp-port 0 --db \"" + dir + "/standin.db\" --files \"" + dir + "/files\" --spool \"" + dir + "/spool\"");
+			l_start.UseShellExecute = false;
+			l_start.RedirectStandardOutput = true;
+			server = Process.Start(l_start);
+			string l_line;
+			while ((l_line = server.StandardOutput.ReadLine()) != null && !l_line.StartsWith("READY")) { }
+			Assert.NotNull(l_line);
+			server.StandardOutput.BaseStream.CopyToAsync(Stream.Null);
+			AppInfo.HostRemoting = "127.0.0.1";
+			AppInfo.PortRemoting = port;
+		}
+
+		public void Dispose()
+		{
+			server.Kill();
+			server.WaitForExit();
+			Directory.Delete(dir, true);
+		}
+	}
+
+	public class StandInServerTests : IClassFixture<StandInServerFixture>
+	{
+		StandInServerFixture fixture;
+
+		public StandInServerTests(StandInServerFixture a_fixture)
+		{
+			fixture = a_fixture;
+		}
+
+		ClientSecuritySession login(string a_user, string a_pwd)
+		{
+			SecurityServiceLoginInfo l_result = UIViewLogin.loginServer("127.0.0.1", fixture.port, "HK", "ST01", "eng", a_user, a_pwd, null);
+			AppInfo.DefaultSecuritySession = l_result.session.createClientSecuritySession();
+			return AppInfo.DefaultSecuritySession;
+		}
+
+		static T service<T>(string a_name)
+		{
+			return (T)ObjectRepository.getServerService(a_name);
+		}
+
+		[Fact]
+		public void loginAcceptsTheRightPasswordAndRefusesAWrongOne()
+		{
+			ClientSecuritySession l_sess = login("user1", "user1234");
+			Assert.Equal("user1", l_sess.user);
+
+			Exception l_error = Assert.ThrowsAny<Exception>(() => login("user1", "wrong-pwd"));
+			Assert.Contains("Error.InvalidPassword", l_error.ToString());
+		}
+
+		[Fact]
+		public void retrieveTableReturnsSeededRowsAndTheUsersMenu()
+		{
+			login("user1", "user1234");
+			IDBEngine l_db = service<IDBEngine>(ServiceNames.DB_ENGINE);
+			ParameterRow l_row = new ParameterRow();
+			l_row.addParameter("user_code", "user1");
+			DataTable l_groups = l_db.retrieveTable("ClientInfo.GetUserGroups", l_row);
+			Assert.Equal("STAFF", l_groups.Rows[0]["usergroup_code"]);
+
+			DataTable l_menu = service<ISecurityService>(ServiceNames.SECURITY).getUserAccessFunction("eng");
+			Assert.NotEmpty(l_menu.Select("func_code = 'SYS.LockScreen'"));
+			Assert.Empty(l_menu.Select("func_code = 'SEC.User'"));
+		}
+
+		[Fact]
+		public void executeTransactionInsertReadsBack()
+		{
+			login("admin", "admin123");
+			IDBEngine l_db = service<IDBEngine>(ServiceNames.DB_ENGINE);
+			ParameterRow l_row = new ParameterRow();
+			l_row.addParameter("code_table_type", "CONNECT");
+			DataTable l_codes = l_db.retrieveTable("ClientInfo.GetCodeTable", l_row);
+
+			DataTable l_table = new DataTable("code_table");
+			l_table.Columns.Add("code_table_type");
+			l_table.Columns.Add("code_table_key");
+			l_table.Columns.Add("description");
+			l_table.Columns.Add("name");
+			l_table.Rows.Add("CONNECT", "TEST", "Test mode", "display only");
+			Transaction l_tran = new Transaction();
+			l_tran.addDataTable(l_table);
+			Assert.Equal(1, l_db.executeTransaction(l_tran));
+
+			Assert.Equal(l_codes.Rows.Count + 1, l_db.retrieveTable("ClientInfo.GetCodeTable", l_row).Rows.Count);
+		}
+
+		[Fact]
+		public void sendMsgReachesOnlyMatchingFiltersAndForceLogoutEndsTheSession()
+		{
+			ClientSecuritySession l_user = login("user1", "user1234");
+			List<InboxMessage> l_matching = new List<InboxMessage>();
+			List<InboxMessage> l_other = new List<InboxMessage>();
+			StreamingSocketConnector l_conn1 = connect(new InboxMessageFilter("user1", new string[] { "STAFF" }, l_user.session_id), l_matching);
+			StreamingSocketConnector l_conn2 = connect(new InboxMessageFilter("nobody", new string[0], "none"), l_other);
+
+			ClientSecuritySession l_admin = login("admin", "admin123");
+			InboxMessage l_alert = new InboxMessage();
+			l_alert.messageType = "Alert";
+			l_alert.alertMessage = "hello";
+			l_alert.sendUsers.Add("user1");
+			service<IBroadcastCentre>(ServiceNames.BROADCAST).sendMsg(l_alert);
+			Assert.True(waitFor(() => l_matching.Count == 1));
+
+			service<ISecurityService>(ServiceNames.SECURITY).forceLogout(l_user.session_id);
+			Assert.True(waitFor(() => l_matching.Count == 2));
+			Assert.Equal("AlertLogout", l_matching[1].messageType);
+			Assert.Empty(l_other);
+
+			AppInfo.DefaultSecuritySession = l_user;
+			Exception l_error = Assert.ThrowsAny<Exception>(() => service<IDBEngine>(ServiceNames.DB_ENGINE).getSysDate());
+			Assert.Contains("Error.SessionExpired", l_error.ToString());
+			l_conn1.disconnect();
+			l_conn2.disconnect();
+		}
+
+		static StreamingSocketConnector connect(StreamingFilter a_filter, List<InboxMessage> a_received)
+		{
+			StreamingSocketConnector l_conn = new StreamingSocketConnector();
+			l_conn.StreamingMessageReceived += delegate (object a_sender, StreamingSocketConnectorEventArgs e) {
+				lock (a_received) a_received.Add((InboxMessage)e.data);
+			};
+			l_conn.connect(ServiceNames.BROADCAST);
+			l_conn.setFilter(a_filter);
+			return l_conn;
+		}
+
+		static bool waitFor(Func<bool> a_cond)
+		{
+			for (int i = 0; i < 100 && !a_cond(); i++) Thread.Sleep(50);
+			return a_cond();
+		}
+	}
+}
