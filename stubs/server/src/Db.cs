@@ -36,14 +36,23 @@ namespace standin
 			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(a_file)));
 			conn = new SqliteConnection("Data Source=" + a_file + ";Version=3");
 			conn.Open();
-			loadSqlMap(Path.Combine(a_sql_dir, "sqlmap.sql"));
+			// each area of the program has its own files: sqlmap*.sql, schema*.sql, seed*.sql, taken in name order
+			foreach (string l_map in sqlFiles(a_sql_dir, "sqlmap")) loadSqlMap(l_map);
 			if (l_new)
 			{
-				inTransaction(delegate {
-					executeSql(File.ReadAllText(Path.Combine(a_sql_dir, "schema.sql")), null, null);
-					return executeSql(File.ReadAllText(Path.Combine(a_sql_dir, "seed.sql")), null, null);
+				inTransaction<object>(delegate {
+					foreach (string l_schema in sqlFiles(a_sql_dir, "schema")) executeSql(File.ReadAllText(l_schema), null, null);
+					foreach (string l_seed in sqlFiles(a_sql_dir, "seed")) executeSql(File.ReadAllText(l_seed), null, null);
+					return null;
 				});
 			}
+		}
+
+		static string[] sqlFiles(string a_sql_dir, string a_kind)
+		{
+			string[] l_files = Directory.GetFiles(a_sql_dir, a_kind + "*.sql");
+			Array.Sort(l_files, StringComparer.Ordinal);
+			return l_files;
 		}
 
 		public static void close()
