@@ -85,20 +85,20 @@ namespace tests
 		[Fact]
 		public void loginAcceptsTheRightPasswordAndRefusesAWrongOne()
 		{
-			ClientSecuritySession l_sess = login("user1", "user1234");
-			Assert.Equal("user1", l_sess.user);
+			ClientSecuritySession l_sess = login("USER1", "user1234");
+			Assert.Equal("USER1", l_sess.user);
 
-			Exception l_error = Assert.ThrowsAny<Exception>(() => login("user1", "wrong-pwd"));
+			Exception l_error = Assert.ThrowsAny<Exception>(() => login("USER1", "wrong-pwd"));
 			Assert.Contains("Error.InvalidPassword", l_error.ToString());
 		}
 
 		[Fact]
 		public void retrieveTableReturnsSeededRowsAndTheUsersMenu()
 		{
-			login("user1", "user1234");
+			login("USER1", "user1234");
 			IDBEngine l_db = service<IDBEngine>(ServiceNames.DB_ENGINE);
 			ParameterRow l_row = new ParameterRow();
-			l_row.addParameter("user_code", "user1");
+			l_row.addParameter("user_code", "USER1");
 			DataTable l_groups = l_db.retrieveTable("ClientInfo.GetUserGroups", l_row);
 			Assert.Equal("STAFF", l_groups.Rows[0]["usergroup_code"]);
 
@@ -110,7 +110,7 @@ namespace tests
 		[Fact]
 		public void executeTransactionInsertReadsBack()
 		{
-			login("admin", "admin123");
+			login("ADMIN", "admin123");
 			IDBEngine l_db = service<IDBEngine>(ServiceNames.DB_ENGINE);
 			ParameterRow l_row = new ParameterRow();
 			l_row.addParameter("code_table_type", "CONNECT");
@@ -132,17 +132,17 @@ namespace tests
 		[Fact]
 		public void sendMsgReachesOnlyMatchingFiltersAndForceLogoutEndsTheSession()
 		{
-			ClientSecuritySession l_user = login("user1", "user1234");
+			ClientSecuritySession l_user = login("USER1", "user1234");
 			List<InboxMessage> l_matching = new List<InboxMessage>();
 			List<InboxMessage> l_other = new List<InboxMessage>();
-			StreamingSocketConnector l_conn1 = connect(new InboxMessageFilter("user1", new string[] { "STAFF" }, l_user.session_id), l_matching);
+			StreamingSocketConnector l_conn1 = connect(new InboxMessageFilter("USER1", new string[] { "STAFF" }, l_user.session_id), l_matching);
 			StreamingSocketConnector l_conn2 = connect(new InboxMessageFilter("nobody", new string[0], "none"), l_other);
 
-			ClientSecuritySession l_admin = login("admin", "admin123");
+			ClientSecuritySession l_admin = login("ADMIN", "admin123");
 			InboxMessage l_alert = new InboxMessage();
 			l_alert.messageType = "Alert";
 			l_alert.alertMessage = "hello";
-			l_alert.sendUsers.Add("user1");
+			l_alert.sendUsers.Add("USER1");
 			service<IBroadcastCentre>(ServiceNames.BROADCAST).sendMsg(l_alert);
 			Assert.True(waitFor(() => l_matching.Count == 1));
 

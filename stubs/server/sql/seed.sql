@@ -8,21 +8,21 @@ insert into password_policy values ('DEFAULT', 'Default policy', 6, 20, 1, 7, 90
 insert into password_policy values ('INTERNET', 'Internet policy', 8, 20, 2, 7, 60, 3, 'N', 5, 'N', 0, 'Y', 'SYSTEM', '2026-01-01 00:00:00');
 
 insert into users (user_code, name, user_status, access_all, initial_pwd, pwd_change_time, sys_user, sys_updtime)
-  values ('admin', 'Administrator', 'A', 'Y', 'admin123', datetime('now', 'localtime'), 'SYSTEM', '2026-01-01 00:00:00');
+  values ('ADMIN', 'Administrator', 'A', 'Y', 'admin123', datetime('now', 'localtime'), 'SYSTEM', '2026-01-01 00:00:00');
 insert into users (user_code, name, user_status, access_all, initial_pwd, pwd_change_time, sys_user, sys_updtime)
-  values ('user1', 'Plain User', 'A', 'N', 'user1234', datetime('now', 'localtime'), 'SYSTEM', '2026-01-01 00:00:00');
+  values ('USER1', 'Plain User', 'A', 'N', 'user1234', datetime('now', 'localtime'), 'SYSTEM', '2026-01-01 00:00:00');
 
 insert into usergroup (usergroup_code, name, access_all) values ('ADMIN', 'Administrators', 'Y');
 insert into usergroup (usergroup_code, name, access_all) values ('STAFF', 'Staff', 'N');
-insert into usergroup_member values ('ADMIN', 'admin');
-insert into usergroup_member values ('STAFF', 'user1');
+insert into usergroup_member values ('ADMIN', 'ADMIN');
+insert into usergroup_member values ('STAFF', 'USER1');
 insert into usergroup_access (usergroup_code, func_code) select 'STAFF', func_code from (
   select 'SYS.Desktop1' func_code union all select 'SYS.Desktop2' union all select 'SYS.Desktop3'
   union all select 'SYS.SaveSetting' union all select 'SYS.LoadSetting' union all select 'SYS.ClearSetting'
   union all select 'SYS.LockScreen' union all select 'SYS.TodayNewsViewer' union all select 'SYS.ChangePassword'
   union all select 'TLS.Clock');
-insert into user_access values ('user1', 'RPT.TodayNews');
-insert into user_remark values ('admin', 'DEPT', 'IT');
+insert into user_access values ('USER1', 'RPT.TodayNews');
+insert into user_remark values ('ADMIN', 'DEPT', 'IT');
 
 -- menu: folders have no func_code; a row named '-' is a separator
 insert into sys_function (menu_id, parent_menu_id, seq, func_code, name_eng, func_class, init_param, init_param_2, max_num, password, hide) values
@@ -77,7 +77,7 @@ insert into sys_function (menu_id, parent_menu_id, seq, func_code, name_eng, fun
 insert into system_setting (setting_id, login_msg, display_today_news, load_setting_on_login, email_from, email_server,
   fax_server, company_name, tel_no, save_key_code, clear_key_code, delete_key_code, open_key_code, exit_key_code,
   report_export_path, sys_user, sys_updtime)
-  values (1, 'Welcome', 'N', 'N', 'noreply@localhost', '127.0.0.1', '127.0.0.1', 'Stand-in Company Ltd', '000-0000',
+  values (1, '', 'N', 'N', 'noreply@localhost', '127.0.0.1', '127.0.0.1', 'Stand-in Company Ltd', '000-0000',
   'Ctrl+S', 'Ctrl+N', 'Ctrl+D', 'Ctrl+O', 'Ctrl+Q', 'report_export', 'SYSTEM', '2026-01-01 00:00:00');
 
 insert into system_feature (feature_key, feature_value, description) values

@@ -42,7 +42,7 @@ namespace standin
 
 		public void stop()
 		{
-			listener.stopListening();
+			listener.Dispose();
 			foreach (Connection l_conn in new ArrayList(connections.Values)) l_conn.socket.Close();
 		}
 

@@ -179,7 +179,7 @@ namespace standin
 
 		public void stop()
 		{
-			listener.stopListening();
+			listener.Dispose();
 		}
 
 		void onConnected(object a_sender, SocketListenerEventArgs e)
