@@ -34,6 +34,7 @@ namespace Janus.Windows.GridEX
 		private CurrencyManager hookedManager;
 		private IBindingList hookedList;
 		private bool onFilterRow;
+		private DataRowView newRecord, changedRecord;
 
 		public event CancelEventHandler DeletingRecords;
 		public event EventHandler RecordsDeleted;
@@ -186,7 +187,53 @@ namespace Janus.Windows.GridEX
 		}
 
 		private void managerChanged(object sender, EventArgs e) { if (card != null) refreshCard(); }
-		private void listChanged(object sender, ListChangedEventArgs e) { if (card != null) refreshCard(); }
+		private void listChanged(object sender, ListChangedEventArgs e)
+		{
+			if (card != null) refreshCard();
+			if (newRecord != null && !newRecord.IsNew && IsHandleCreated)
+			{
+				// Mono's grid shows a committed new record twice until the list is read again
+				newRecord = null;
+				BeginInvoke((MethodInvoker)delegate { CurrencyManager m = manager; if (m != null) m.Refresh(); });
+			}
+		}
+
+		/// <summary>
+		/// Starts a new record at the end and puts the first editable cell of it in edit (Down on the last record,
+		/// Insert, or a click below the records). Mono's own new-row line loses its cells with a bound table, so it is off.
+		/// </summary>
+		internal void addNew()
+		{
+			CurrencyManager m = manager;
+			if (m == null || card != null || allowAddNew != InheritableBoolean.True) return;
+			if (IsCurrentCellInEditMode && !EndEdit()) return;
+			m.AddNew();
+			newRecord = m.Current as DataRowView;
+			if (newRecord != null)
+			{
+				foreach (GridEXColumn c in rootTable.Columns)
+				{
+					if (c.DefaultValue == null || c.DefaultValue is string && ((string)c.DefaultValue).Length == 0) continue;
+					try
+					{
+						if (newRecord.Row.Table.Columns.Contains(c.DataMember)) newRecord[c.DataMember] = c.DefaultValue;
+					}
+					catch (Exception)
+					{
+						// a default that does not fit the column is left out
+					}
+				}
+			}
+			foreach (DataGridViewColumn d in base.Columns)
+			{
+				GridEXColumn c = d.Tag as GridEXColumn;
+				if (d.Visible && c != null && canEdit(c) && Rows.Count > 0)
+				{
+					CurrentCell = Rows[Rows.Count - 1].Cells[d.Index];
+					break;
+				}
+			}
+		}
 
 		internal DataRowView currentRowView()
 		{
@@ -372,7 +419,7 @@ namespace Janus.Windows.GridEX
 		public InheritableBoolean AllowAddNew
 		{
 			get { return allowAddNew; }
-			set { allowAddNew = value; AllowUserToAddRows = value == InheritableBoolean.True; }
+			set { allowAddNew = value; }
 		}
 
 		public InheritableBoolean AllowDelete { get { return allowDelete; } set { allowDelete = value; } }
@@ -604,6 +651,7 @@ namespace Janus.Windows.GridEX
 			OnDeletingRecords(e);
 			if (e.Cancel) return;
 			if (IsCurrentCellInEditMode) CancelEdit();
+			changedRecord = null;
 			int row = leaveCurrentCell();
 			foreach (DataRowView v in views)
 			{
@@ -676,17 +724,20 @@ namespace Janus.Windows.GridEX
 
 		protected virtual void OnLinkClicked(ColumnActionEventArgs e) { }
 
-		protected override void OnRowValidating(DataGridViewCellCancelEventArgs e)
+		// Mono raises no RowValidating, so the record events come when a row whose cells were changed is left;
+		// a cancelled one is not stored (its edit is cancelled).
+		protected override void OnRowLeave(DataGridViewCellEventArgs e)
 		{
 			DataRowView v = e.RowIndex >= 0 && e.RowIndex < Rows.Count ? Rows[e.RowIndex].DataBoundItem as DataRowView : null;
-			if (v != null && (v.IsNew || v.IsEdit))
+			if (v != null && v == changedRecord)
 			{
+				changedRecord = null;
 				CancelEventArgs a = new CancelEventArgs();
 				CancelEventHandler h = v.IsNew ? AddingRecord : UpdatingRecord;
 				if (h != null) h(this, a);
-				e.Cancel = a.Cancel;
+				if (a.Cancel) v.CancelEdit();
 			}
-			base.OnRowValidating(e);
+			base.OnRowLeave(e);
 		}
 
 		protected override void OnDataError(bool displayErrorDialogIfNoHandler, DataGridViewDataErrorEventArgs e)
@@ -708,6 +759,7 @@ namespace Janus.Windows.GridEX
 			OnUpdatingCell(ua);
 			if (ua.Cancel) return;
 			v[c.DataMember] = ua.Value ?? DBNull.Value;
+			if (card == null) changedRecord = v;
 			refreshValues();
 			OnCellUpdated(new ColumnActionEventArgs(c));
 		}
@@ -904,6 +956,11 @@ namespace Janus.Windows.GridEX
 				dgv.CellMouseClick += mouseClick;
 				dgv.CellContentClick += contentClick;
 				dgv.KeyDown += keyDown;
+				if (!isCard) dgv.MouseDown += delegate(object s, MouseEventArgs e)
+				{
+					if (e.Button == MouseButtons.Left && dgv.HitTest(e.X, e.Y).Type == DataGridViewHitTestType.None
+						&& (dgv.Rows.Count == 0 || below(dgv.GetRowDisplayRectangle(dgv.Rows.Count - 1, false), e.Y))) grid.addNew();
+				};
 				dgv.CellFormatting += formatting;
 				if (isCard) dgv.DataError += delegate(object s, DataGridViewDataErrorEventArgs e) { e.ThrowException = false; };
 			}
@@ -980,6 +1037,7 @@ namespace Janus.Windows.GridEX
 					v[c.DataMember] = pending ?? DBNull.Value;
 					grid.refreshValues();
 				}
+				if (!isCard) grid.changedRecord = v;
 				grid.OnCellUpdated(new ColumnActionEventArgs(c));
 			}
 
@@ -1030,8 +1088,17 @@ namespace Janus.Windows.GridEX
 				if (c != null && c.ColumnType == ColumnType.Link) grid.OnLinkClicked(new ColumnActionEventArgs(c));
 			}
 
+			private static bool below(Rectangle a_lastRow, int y) { return a_lastRow.Height > 0 && y > a_lastRow.Bottom; }
+
 			private void keyDown(object sender, KeyEventArgs e)
 			{
+				if (!isCard && !dgv.IsCurrentCellInEditMode && (e.KeyCode == Keys.Insert
+					|| e.KeyCode == Keys.Down && (dgv.CurrentCell == null || dgv.CurrentCell.RowIndex == dgv.Rows.Count - 1)))
+				{
+					grid.addNew();
+					e.Handled = true;
+					return;
+				}
 				if (e.KeyCode != Keys.Space || dgv.CurrentCell == null || dgv.IsCurrentCellInEditMode) return;
 				GridEXColumn c = column(dgv.CurrentCell.RowIndex, dgv.CurrentCell.ColumnIndex);
 				if (c == null || !c.isCheckBox) return;
