@@ -25,7 +25,7 @@ namespace tests
 	{
 		public Process server;
 		public int port;
-		string dir = Path.Combine(Path.GetTempPath(), "standin-test-" + Guid.NewGuid().ToString("N"));
+		public string dir = Path.Combine(Path.GetTempPath(), "standin-test-" + Guid.NewGuid().ToString("N"));
 
 		static int freePort()
 		{
@@ -156,6 +156,49 @@ namespace tests
 			Assert.Contains("Error.SessionExpired", l_error.ToString());
 			l_conn1.disconnect();
 			l_conn2.disconnect();
+		}
+
+		[Fact]
+		public void getReportWritesTheSharedReportDocument()
+		{
+			login("USER1", "user1234");
+			ReportParam l_param = new ReportParam();
+			l_param.reportKey = "lib.report.RptTodayNews";
+			l_param.reportTitle = "Today's News";
+			l_param.reportParam.addParameter("a_user_code", "USER1");
+			l_param.reportParam.addParameter("a_today", DateTime.Today);
+			ReportData l_data = service<IReportService>(ServiceNames.REPORT).getReport(l_param);
+
+			string[] l_lines = System.Text.Encoding.UTF8.GetString(l_data.data).Split('\n');
+			Assert.Equal(new string[] { "RPTDOC 1", "PAGE", "Today's News", "", "subject  content  sys_user  sys_updtime" }, new ArraySegment<string>(l_lines, 0, 5));
+			Assert.StartsWith("Welcome  The stand-in server is running.  ADMIN", l_lines[5]);
+			Assert.False(l_data.isNoData);
+		}
+
+		[Fact]
+		public void filesOutsideTheFilesFolderAreRefused()
+		{
+			login("USER1", "user1234");
+			IReportService l_report = service<IReportService>(ServiceNames.REPORT);
+			l_report.uploadFile(new byte[] { 1, 2 }, "interface_file/import", "a.csv");
+			Assert.Equal(new byte[] { 1, 2 }, l_report.downloadFile("interface_file/import", "a.csv"));
+
+			Exception l_error = Assert.ThrowsAny<Exception>(() => l_report.downloadFile("interface_file/../..", "standin.db"));
+			Assert.Contains("Error.InvalidPath", l_error.ToString());
+		}
+
+		[Fact]
+		public void sendEmailWritesAMailToTheSpool()
+		{
+			login("USER1", "user1234");
+			Email l_email = new Email();
+			l_email.to = "someone@localhost";
+			l_email.subject = "stand-in mail";
+			l_email.body = "body";
+			service<IEmailService>(ServiceNames.EMAIL).sendEmail(l_email);
+
+			string[] l_files = Directory.GetFiles(Path.Combine(fixture.dir, "spool/mail"), "*.eml");
+			Assert.Contains("Subject: stand-in mail", File.ReadAllText(l_files[0]));
 		}
 
 		static StreamingSocketConnector connect(StreamingFilter a_filter, List<InboxMessage> a_received)

@@ -111,3 +111,6 @@ insert into sys_lookup values ('LANGUAGE', 'eng', 1, 'English', null, null);
 insert into sys_lookup values ('REPORT_EXPORT', 'PDF', 1, 'PDF', null, null);
 insert into sys_lookup values ('REPORT_EXPORT', 'XLS', 2, 'Excel', null, null);
 insert into sys_lookup values ('REPORT_EXPORT', 'CSV', 3, 'CSV', null, null);
+
+insert into today_news (news_id, subject, content, to_all, sys_user, sys_updtime)
+  values ('N0001', 'Welcome', 'The stand-in server is running.', 'Y', 'ADMIN', datetime('now', 'localtime'));

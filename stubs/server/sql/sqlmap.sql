@@ -138,3 +138,11 @@ select next_value - 1 as value from sys_sequence where seq_key = :seq_key
 --@ mail:Outbox
 insert into mail_outbox (kind, mail_from, mail_to, cc, bcc, subject, body, attachments, sys_user, sys_updtime)
 values (:kind, :mail_from, :mail_to, :cc, :bcc, :subject, :body, :attachments, :sys_user, :now)
+
+--@ report:lib.report.RptTodayNews
+select n.subject, n.content, n.sys_user, n.sys_updtime from today_news n
+where date(n.sys_updtime) = date(:a_today)
+  and (n.to_all = 'Y' or exists (select 1 from user_today_news u where u.news_id = n.news_id and u.user_code = :a_user_code)
+    or exists (select 1 from usergroup_today_news g join usergroup_member m on m.usergroup_code = g.usergroup_code
+               where g.news_id = n.news_id and m.user_code = :a_user_code))
+order by n.sys_updtime desc
