@@ -35,6 +35,7 @@ namespace Janus.Windows.GridEX
 		private IBindingList hookedList;
 		private bool onFilterRow;
 		private DataRowView newRecord, changedRecord;
+		private bool newTouched;
 
 		public event CancelEventHandler DeletingRecords;
 		public event EventHandler RecordsDeleted;
@@ -192,9 +193,17 @@ namespace Janus.Windows.GridEX
 			if (card != null) refreshCard();
 			if (newRecord != null && !newRecord.IsNew && IsHandleCreated)
 			{
-				// Mono's grid shows a committed new record twice until the list is read again
+				// Mono's grid shows a committed new record twice until the list is read again;
+				// a new record committed without a change is dropped
+				DataRowView v = newRecord;
+				bool touched = newTouched;
 				newRecord = null;
-				BeginInvoke((MethodInvoker)delegate { CurrencyManager m = manager; if (m != null) m.Refresh(); });
+				BeginInvoke((MethodInvoker)delegate
+				{
+					if (!touched && v.Row.RowState == DataRowState.Added) v.Row.Delete();
+					CurrencyManager m = manager;
+					if (m != null) m.Refresh();
+				});
 			}
 		}
 
@@ -205,10 +214,11 @@ namespace Janus.Windows.GridEX
 		internal void addNew()
 		{
 			CurrencyManager m = manager;
-			if (m == null || card != null || allowAddNew != InheritableBoolean.True) return;
+			if (m == null || card != null || allowAddNew != InheritableBoolean.True || newRecord != null && newRecord.IsNew) return;
 			if (IsCurrentCellInEditMode && !EndEdit()) return;
 			m.AddNew();
 			newRecord = m.Current as DataRowView;
+			newTouched = false;
 			if (newRecord != null)
 			{
 				foreach (GridEXColumn c in rootTable.Columns)
@@ -724,6 +734,23 @@ namespace Janus.Windows.GridEX
 
 		protected virtual void OnLinkClicked(ColumnActionEventArgs e) { }
 
+		// A new record left without a change is dropped (Mono's current-cell move must finish first).
+		protected override void OnCurrentCellChanged(EventArgs e)
+		{
+			base.OnCurrentCellChanged(e);
+			DataRowView v = newRecord;
+			if (v == null || newTouched || !v.IsNew || CurrentRow != null && CurrentRow.DataBoundItem == v || !IsHandleCreated) return;
+			newRecord = null;
+			BeginInvoke((MethodInvoker)delegate { if (v.IsNew) v.CancelEdit(); });
+		}
+
+		/// <summary>With EnterKeyBehavior None, Enter outside a cell edit only raises KeyDown and stays on the row.</summary>
+		protected override bool ProcessDataGridViewKey(KeyEventArgs e)
+		{
+			if (e.KeyCode == Keys.Return && EnterKeyBehavior == EnterKeyBehavior.None && !IsCurrentCellInEditMode) return true;
+			return base.ProcessDataGridViewKey(e);
+		}
+
 		// Mono raises no RowValidating, so the record events come when a row whose cells were changed is left;
 		// a cancelled one is not stored (its edit is cancelled).
 		protected override void OnRowLeave(DataGridViewCellEventArgs e)
@@ -760,6 +787,7 @@ namespace Janus.Windows.GridEX
 			if (ua.Cancel) return;
 			v[c.DataMember] = ua.Value ?? DBNull.Value;
 			if (card == null) changedRecord = v;
+			if (v == newRecord) newTouched = true;
 			refreshValues();
 			OnCellUpdated(new ColumnActionEventArgs(c));
 		}
@@ -1038,6 +1066,7 @@ namespace Janus.Windows.GridEX
 					grid.refreshValues();
 				}
 				if (!isCard) grid.changedRecord = v;
+				if (v != null && v == grid.newRecord) grid.newTouched = true;
 				grid.OnCellUpdated(new ColumnActionEventArgs(c));
 			}
 
@@ -1092,7 +1121,7 @@ namespace Janus.Windows.GridEX
 
 			private void keyDown(object sender, KeyEventArgs e)
 			{
-				if (!isCard && !dgv.IsCurrentCellInEditMode && (e.KeyCode == Keys.Insert
+					if (!isCard && !dgv.IsCurrentCellInEditMode && (e.KeyCode == Keys.Insert
 					|| e.KeyCode == Keys.Down && (dgv.CurrentCell == null || dgv.CurrentCell.RowIndex == dgv.Rows.Count - 1)))
 				{
 					grid.addNew();

@@ -332,7 +332,15 @@ namespace Janus.Windows.GridEX
 		public string Key { get; set; }
 		public string DisplayMember { get; set; }
 		public string ValueMember { get; set; }
-		public int VisibleRows { get; set; }
+		private int visibleRows = 8;
+		internal bool locked;
+
+		/// <summary>Rows shown when dropped; 0 while there are rows locks the list (a read-only combo).</summary>
+		public int VisibleRows
+		{
+			get { return visibleRows; }
+			set { visibleRows = value; locked = value == 0 && RecordCount > 0; }
+		}
 		public GridEXColumnCollection Columns { get { return columns; } }
 
 		public object DataSource

@@ -27,7 +27,6 @@ namespace Janus.Windows.GridEX.EditControls
 		public MultiColumnCombo()
 		{
 			DrawMode = DrawMode.OwnerDrawFixed;
-			dropDownList.VisibleRows = 8;
 			dropDownList.changed += delegate { setList(); };
 		}
 
@@ -44,7 +43,7 @@ namespace Janus.Windows.GridEX.EditControls
 			set { comboStyle = value; DropDownStyle = value == ComboStyle.DropDownList ? ComboBoxStyle.DropDownList : ComboBoxStyle.DropDown; }
 		}
 
-		private bool readOnlyList { get { return dropDownList.VisibleRows == 0 && dropDownList.DataSource != null; } }
+		private bool readOnlyList { get { return dropDownList.locked; } }
 
 		private void setList()
 		{
