@@ -50,6 +50,7 @@ namespace Janus.Windows.GridEX
 			MultiSelect = false;
 			BackgroundColor = SystemColors.Window;
 			base.SelectionMode = DataGridViewSelectionMode.RowHeaderSelect;
+			EnterKeyBehavior = EnterKeyBehavior.NextCell;
 			rootTable = new GridEXTable(this);
 			alternatingStyle.changed += delegate { applyStyles(); };
 			new CellEditor(this, this, false);
