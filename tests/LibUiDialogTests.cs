@@ -16,6 +16,7 @@ using Xunit;
 
 namespace tests
 {
+	[Collection("WinForms")]
 	public class LibUiDialogTests : IDisposable
 	{
 		Exception failure;
