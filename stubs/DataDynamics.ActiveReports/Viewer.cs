@@ -119,6 +119,8 @@ namespace DataDynamics.ActiveReports.Viewer
 			pagePanel.viewer = this;
 			pagePanel.Dock = DockStyle.Fill;
 			strip.Dock = DockStyle.Top;
+			// Tools that do not fit wrap onto another row (Mono draws overflowing items over the first ones).
+			strip.LayoutStyle = ToolStripLayoutStyle.Flow;
 			Controls.Add(pagePanel);
 			Controls.Add(tocPanel);
 			Controls.Add(strip);
