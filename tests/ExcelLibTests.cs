@@ -12,6 +12,7 @@ using Xunit;
 
 namespace tests
 {
+	[Collection("WinForms")]
 	public class ExcelLibTests
 	{
 		[Fact]
