@@ -803,6 +803,8 @@ namespace lib.ui.appform
             }
         }
 
+        private static readonly System.Reflection.FieldInfo monoMdiContainer = typeof(Form).GetField("mdi_container", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
         private void activateVirtualDesktop(int a_index)
         {
@@ -837,6 +839,8 @@ namespace lib.ui.appform
 				//remove the current MDI form, put the requested MDI form
                 this.Controls.Remove(temp);
 
+                // Mono's Form keeps the MdiClient it made itself as its MDI container: point it at the desktop shown
+                if (monoMdiContainer != null) monoMdiContainer.SetValue(this, this.currentDesktopForm);
                 this.Controls.Add(this.currentDesktopForm);
 			}
 	    }
