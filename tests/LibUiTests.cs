@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Reflection;
 using System.Windows.Forms;
+using Janus.Windows.GridEX;
 using lib.info;
 using lib.security;
 using lib.ui.control;
@@ -59,6 +60,50 @@ namespace tests
 			l_table.Rows.Add("30", "99", 1, "X.Lost", "Lost");
 			Exception l_e = Assert.Throws<Exception>(() => UILib.constructFunctionHierachy(l_table, new UITreeNode()));
 			Assert.Contains("99", l_e.Message);
+		}
+
+		[Fact]
+		public void showAutoClosesMessage_shows_the_message_modally_and_closes_by_itself()
+		{
+			string l_shown = null;
+			Timer l_timer = new Timer();
+			l_timer.Interval = 100;
+			l_timer.Tick += (s, e) => {
+				foreach (Form l_form in Application.OpenForms)
+					if (l_form.Modal) l_shown = l_form.Controls[0].Controls.Find("lblMessage", true)[0].Text;
+			};
+			l_timer.Start();
+			DateTime l_start = DateTime.Now;
+			UILib.showAutoClosesMessage(null, "Logged out by the administrator", 1);
+			l_timer.Stop();
+			Assert.Equal("Logged out by the administrator", l_shown);
+			Assert.InRange((DateTime.Now - l_start).TotalSeconds, 1, 5);
+		}
+
+		[Fact]
+		public void setControlsReadOnly_locks_inputs_and_grids_but_not_buttons_and_unlocks_to_the_grid_settings()
+		{
+			UIPanel l_panel = new UIPanel();
+			UITextBox l_text = new UITextBox();
+			UICheckBox l_check = new UICheckBox();
+			UIButton l_button = new UIButton();
+			UIGrid l_grid = new UIGrid();
+			l_grid.gridAttribute.allowDelete = false;
+			l_panel.Controls.AddRange(new Control[] { l_text, l_check, l_button });
+			l_panel.Controls.Add(new GroupBox());
+			l_panel.Controls[3].Controls.Add(l_grid);
+
+			UILib.setControlsReadOnly(l_panel, null, true);
+			Assert.True(l_text.ReadOnly);
+			Assert.True(l_check.ReadOnly);
+			Assert.True(l_button.Enabled);
+			Assert.Equal(InheritableBoolean.False, l_grid.AllowEdit);
+
+			UILib.setControlsReadOnly(l_panel, new Control[] { l_text }, false);
+			Assert.True(l_text.ReadOnly);
+			Assert.False(l_check.ReadOnly);
+			Assert.Equal(InheritableBoolean.True, l_grid.AllowEdit);
+			Assert.Equal(InheritableBoolean.False, l_grid.AllowDelete);
 		}
 
 		static string[] texts(MenuItem a_menu)
