@@ -567,7 +567,9 @@ namespace tests
 			l_manager.info.isDataCompressed = true;
 			string l_service = "TestQueueManager";
 			ObjectRepository.setServerServiceCache("127.0.0.1", l_manager.info.port, l_service, l_manager);
-			ObjectRepository.setServerServiceCache(AppInfo.HostRemoting, AppInfo.PortRemoting, l_service, l_manager);
+			// setDistributionFilter asks ObjectRepository for the service at the default host and port
+			// (AppInfo), which another test class may set meanwhile: registered right before each call
+			Action l_register = () => ObjectRepository.setServerServiceCache(AppInfo.HostRemoting, AppInfo.PortRemoting, l_service, l_manager);
 			QueueDistributor l_distributor = new QueueDistributor();
 			ArrayList l_got = ArrayList.Synchronized(new ArrayList());
 			l_distributor.MessageDistributed += delegate(object s, QueueDistributorEventArgs e) {
@@ -588,11 +590,13 @@ namespace tests
 				Assert.Equal("Q:first:DIST0001", l_got[0]);
 
 				JobFilter l_filter = new JobFilter();
+				l_register();
 				l_distributor.setDistributionFilter("Q", l_filter, true);
 				Assert.Equal("DIST0001", l_manager.id);
 				Assert.Same(l_filter, l_manager.filter);
 				Assert.Single(l_got);
 				l_distributor.isNativeCallbackMode = true;
+				l_register();
 				l_distributor.setDistributionFilter("Q", l_filter, true);
 				Assert.Equal(2, l_got.Count);
 				Assert.Equal("Q:job:DIST0001", l_got[1]);
