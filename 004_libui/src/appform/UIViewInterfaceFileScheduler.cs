@@ -25,6 +25,7 @@ namespace lib.ui.appform
         {            
             // This call is required by the designer.
             this.viewOnly = true;
+            this.enableScheduler = true;
             InitializeComponent();
         }
 

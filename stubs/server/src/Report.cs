@@ -143,8 +143,8 @@ namespace standin
 
 		/// <summary>
 		/// script:<command> in one transaction. First line "-- export": the SELECT's rows as CSV to
-		/// interface_file/export/:a_file; "-- import <table>": CSV interface_file/import/:a_file into the
-		/// table; else plain SQL. Returns "OK n".
+		/// interface_file/export/:a_file; "-- import <table>": the script's other lines, then CSV
+		/// interface_file/import/:a_file into the table; else plain SQL. Returns "OK n".
 		/// </summary>
 		public string runFoxScript(string a_command, ParameterRow a_param)
 		{
@@ -162,7 +162,11 @@ namespace standin
 					return l_table.Rows.Count;
 				}
 				if (l_first.StartsWith("-- import "))
+				{
+					// the lines after the directive run first, e.g. emptying a staging table
+					if (l_sql.IndexOf('\n') > 0) Db.executeSql(l_sql.Substring(l_sql.IndexOf('\n')), a_param, null);
 					return importCsv(l_first.Substring(10).Trim(), filePath("interface_file/import", l_file));
+				}
 				return Db.executeSql(l_sql, a_param, null);
 			});
 			return "OK " + l_count;
