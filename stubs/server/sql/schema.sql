@@ -8,7 +8,7 @@ create table station (
 
 create table users (
   user_code varchar(20) primary key, name varchar(60), user_status char(1) default 'A', access_all char(1) default 'N',
-  disable_report_print char(1) default 'N', disable_report_save char(1) default 'N', license_type varchar(10) default '',
+  disable_report_print char(1) default 'N', disable_report_save char(1) default 'N', license_type varchar(10),
   load_desktop_from_user varchar(20), policy_code varchar(20) default 'DEFAULT',
   pwd_hash varchar(100), hash_method varchar(10) default 'SHA1', pwd_change_time datetime, failure_count int default 0,
   force_change_pwd char(1) default 'N', pwd_never_expire char(1) default 'N', alpha_numeric_pwd char(1) default 'N',

@@ -253,7 +253,10 @@ namespace standin
 				throw new AppException("Error.PasswordPolicyMinDigit", l_policy["min_digit_length"].ToString());
 			if (l_policy["change_pwd_with_alphanumeric_only"].ToString() == "Y" && !l_alphanumeric)
 				throw new AppException("Error.PasswordPolicyAlphanumeric");
-			DataRow l_user = getUser(a_policy_code, a_user);
+			// a user not saved yet (UIViewUser validates before it saves) has no history
+			DataTable l_users = Db.query("security:User", Db.row("policy", l_policy["policy_code"], "user", a_user));
+			if (l_users.Rows.Count == 0) return;
+			DataRow l_user = l_users.Rows[0];
 			string l_hash = Library.encryptPassword(l_user["hash_method"].ToString(), a_user, l_pw);
 			foreach (DataRow l_row in Db.query("security:PasswordHistory", Db.row("user", a_user, "size", Library.toInt(l_policy["pwd_history_size"]))).Rows)
 				if (l_row["pwd_hash"].ToString() == l_hash) throw new AppException("Error.PasswordPolicyHistory", l_policy["pwd_history_size"].ToString());
