@@ -469,7 +469,18 @@ namespace tests
 			}
 		}
 
-		static UIDesignerView designer(out DragLabel a_label)
+		// a grid item the test widens by dragging its right edge
+		class DragGrid : UIDataGridDesignerItem
+		{
+			public void widen(int a_width)
+			{
+				OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, Width - 2, 10, 0));
+				OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, a_width, 10, 0));
+				OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, a_width, 10, 0));
+			}
+		}
+
+		static UIDesignerView designer(out DragLabel a_label, out DragGrid a_grid)
 		{
 			UIDesignerView l_designer = new UIDesignerView();
 			a_label = new DragLabel();
@@ -477,18 +488,28 @@ namespace tests
 			a_label.Text = "Code";
 			a_label.Location = new Point(10, 10);
 			a_label.Size = new Size(60, 20);
+			a_grid = new DragGrid();
+			a_grid.Name = "gridCodes";
+			a_grid.DataSource = codeTable();
+			a_grid.Location = new Point(10, 40);
+			a_grid.Size = new Size(200, 100);
 			l_designer.getDesignerView().Controls.Add(a_label);
+			l_designer.getDesignerView().Controls.Add(a_grid);
 			return l_designer;
 		}
 
 		[Fact]
-		public void UIDesignerView_saves_moved_and_hidden_items_and_lays_them_out_again()
+		public void UIDesignerView_saves_moved_resized_and_hidden_items_and_lays_them_out_again()
 		{
 			DragLabel l_label;
-			UIDesignerView l_designer = designer(out l_label);
+			DragGrid l_grid;
+			UIDesignerView l_designer = designer(out l_label, out l_grid);
 			l_designer.initDraggingItem();
 			onDialog(f => {
 				l_label.drag(30, 40);
+				l_grid.widen(250);
+				l_grid.RootTable.Columns["code"].Visible = false;
+				l_grid.RootTable.Columns["name"].Width = 120;
 				onDialog(visible => {
 					DataTable l_list = ((DataSet)find<UIGrid>(visible, "gridSetting").DataSource).Tables["setting"];
 					l_list.Select("setting_name = 'lblCode'")[0]["visible"] = false;
@@ -508,12 +529,19 @@ namespace tests
 			Assert.Equal(40m, l_saved["x"]);
 			Assert.Equal(50m, l_saved["y"]);
 			Assert.Equal("N", l_saved["visible"]);
+			DataRow l_saved_grid = l_settings.Select("setting_name = 'gridCodes'")[0];
+			Assert.Equal(250m, l_saved_grid["width"]);
+			Assert.Equal("name=120", l_saved_grid["misc_setting"]);
 
-			DragLabel l_again;
-			UIDesignerView l_second = designer(out l_again);
+			DragLabel l_label2;
+			DragGrid l_grid2;
+			UIDesignerView l_second = designer(out l_label2, out l_grid2);
 			l_second.populateViewSettings(l_settings);
-			Assert.Equal(new Point(40, 50), l_again.Location);
-			Assert.False(l_again.Visible);
+			Assert.Equal(new Point(40, 50), l_label2.Location);
+			Assert.False(l_label2.Visible);
+			Assert.Equal(250, l_grid2.Width);
+			Assert.False(l_grid2.RootTable.Columns["code"].Visible);
+			Assert.Equal(120, l_grid2.RootTable.Columns["name"].Width);
 			l_second.Dispose();
 		}
 	}
