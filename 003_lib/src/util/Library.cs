@@ -788,6 +788,7 @@ namespace lib.util
 			}
 			string l_mode = toString(a_security_mode).Trim().ToUpper();
 			l_client.EnableSsl = l_mode == "SSL" || l_mode == "TLS";
+			if (a_msg.Body == null) a_msg.Body = "";   // Mono's SmtpClient refuses attachments beside a null body
 			l_client.Send(a_msg);
 		}
 		#endregion

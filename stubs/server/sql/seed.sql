@@ -108,9 +108,13 @@ insert into sys_lookup values ('USER_STATUS', 'A', 1, 'Active', null, null);
 insert into sys_lookup values ('USER_STATUS', 'L', 2, 'Locked', null, null);
 insert into sys_lookup values ('USER_STATUS', 'I', 3, 'Inactive', null, null);
 insert into sys_lookup values ('LANGUAGE', 'eng', 1, 'English', null, null);
-insert into sys_lookup values ('REPORT_EXPORT', 'PDF', 1, 'PDF', null, null);
-insert into sys_lookup values ('REPORT_EXPORT', 'XLS', 2, 'Excel', null, null);
-insert into sys_lookup values ('REPORT_EXPORT', 'CSV', 3, 'CSV', null, null);
+insert into sys_lookup values ('REPORT_EXPORT', 'rpt', 1, 'Report', null, null);
+insert into sys_lookup values ('REPORT_EXPORT', 'pdf', 2, 'PDF', null, null);
+insert into sys_lookup values ('REPORT_EXPORT', 'xls', 3, 'Excel', null, null);
+insert into sys_lookup values ('REPORT_EXPORT', 'html', 4, 'HTML', null, null);
+insert into sys_lookup values ('REPORT_EXPORT', 'rtf', 5, 'Rich Text', null, null);
+insert into sys_lookup values ('REPORT_EXPORT', 'txt', 6, 'Text', null, null);
+insert into sys_lookup values ('REPORT_EXPORT', 'tif', 7, 'TIFF', null, null);
 
 insert into today_news (news_id, subject, content, to_all, sys_user, sys_updtime)
   values ('N0001', 'Welcome', 'The stand-in server is running.', 'Y', 'ADMIN', datetime('now', 'localtime'));
