@@ -768,6 +768,16 @@ namespace Janus.Windows.GridEX
 			base.OnRowLeave(e);
 		}
 
+		// Losing the focus (a toolbar action validates the active control first) ends the record being edited
+		// as leaving its row does, and commits it to the data source.
+		protected override void OnValidating(CancelEventArgs e)
+		{
+			base.OnValidating(e);
+			if (e.Cancel || CurrentRow == null) return;
+			OnRowLeave(new DataGridViewCellEventArgs(CurrentCell == null ? 0 : CurrentCell.ColumnIndex, CurrentRow.Index));
+			UpdateData();
+		}
+
 		protected override void OnDataError(bool displayErrorDialogIfNoHandler, DataGridViewDataErrorEventArgs e)
 		{
 			e.ThrowException = false;

@@ -1,6 +1,6 @@
 /*
  * Edits the system_setting record: company name, e-mail, phone, a multiline message shown at
- * login, two startup checkboxes stored as integers, and five shortcut-key editors, all bound to
+ * login, two startup checkboxes stored as Y or N, and five shortcut-key editors, all bound to
  * one table. The inherited dataset control opens the data under key SYS_SETTING on init, with New
  * and Delete hidden. After opening, focus moves to the first checkbox. After a save, the cached
  * settings query is dropped and the client's settings are reset, so the new values take effect.
@@ -141,7 +141,6 @@ namespace lib.ui.appform
             //
             this.cbTodayNews.bindingDataMember = "display_today_news";
             this.cbTodayNews.bindingDataSource = this.tableSetting;
-            this.cbTodayNews.dataType = lib.info.DataType.Int;
             this.cbTodayNews.Location = new System.Drawing.Point(8, 4);
             this.cbTodayNews.Name = "cbTodayNews";
             this.cbTodayNews.Size = new System.Drawing.Size(256, 24);
@@ -240,7 +239,6 @@ namespace lib.ui.appform
             //
             this.cbLoadDesktop.bindingDataMember = "load_setting_on_login";
             this.cbLoadDesktop.bindingDataSource = this.tableSetting;
-            this.cbLoadDesktop.dataType = lib.info.DataType.Int;
             this.cbLoadDesktop.Location = new System.Drawing.Point(268, 4);
             this.cbLoadDesktop.Name = "cbLoadDesktop";
             this.cbLoadDesktop.Size = new System.Drawing.Size(236, 24);
