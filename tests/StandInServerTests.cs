@@ -53,6 +53,22 @@ namespace tests
 			AppInfo.PortRemoting = port;
 		}
 
+		/// <summary>
+		/// logs a_user in to this server as UIViewLogin does after its checks: the session and the user's
+		/// station kept in AppInfo and ClientInfo, then ClientInfo.initSetupSetting
+		/// </summary>
+		public SecurityServiceLoginInfo login(string a_user, string a_pwd)
+		{
+			AppInfo.HostRemoting = "127.0.0.1";
+			AppInfo.PortRemoting = port;
+			SecurityServiceLoginInfo l_result = UIViewLogin.loginServer("127.0.0.1", port, "HK", "ST01", "eng", a_user, a_pwd, null);
+			AppInfo.DefaultSecuritySession = l_result.session.createClientSecuritySession();
+			ClientInfo.CurrentLogonUser = AppInfo.DefaultSecuritySession.user;
+			ClientInfo.CurrentStationRemark = l_result.session.login_station_remark;
+			ClientInfo.initSetupSetting();
+			return l_result;
+		}
+
 		public void Dispose()
 		{
 			server.Kill();

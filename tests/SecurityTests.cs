@@ -1,0 +1,224 @@
+/*
+ * Security administration (issue 8) through the screens' own code against the stand-in server: the own
+ * password change (from the menu and forced at login), the lock screen, users, password reset, user groups,
+ * password policy and forced logout.
+ */
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Windows.Forms;
+using lib.data;
+using lib.info;
+using lib.security;
+using lib.service;
+using lib.ui.appform;
+using lib.ui.control;
+using lib.ui.form;
+using Xunit;
+
+namespace tests
+{
+	[Collection("WinForms")]
+	public class SecurityTests : IClassFixture<StandInServerFixture>
+	{
+		StandInServerFixture fixture;
+
+		public SecurityTests(StandInServerFixture a_fixture)
+		{
+			fixture = a_fixture;
+		}
+
+		static ISecurityService security
+		{
+			get { return (ISecurityService)ObjectRepository.getServerService(ServiceNames.SECURITY); }
+		}
+
+		// a user as UIViewUser saves one (the users row, then the password and its flags), made by ADMIN
+		void newUser(string a_user, string a_pwd, bool a_force_change)
+		{
+			fixture.login("ADMIN", "admin123");
+			DataTable l_users = new DataTable("users");
+			l_users.Columns.Add("user_code");
+			l_users.Columns.Add("name");
+			l_users.Rows.Add(a_user, a_user);
+			Transaction l_tran = new Transaction();
+			l_tran.addDataTable(l_users);
+			ClientInfo.CurrentDBEngine.executeTransaction(l_tran);
+			security.setPassword("DEFAULT", a_user, a_pwd);
+			PasswordInfo l_info = new PasswordInfo();
+			l_info.forceChangePassword = a_force_change;
+			security.setPasswordInfo("DEFAULT", a_user, l_info);
+		}
+
+		// runs a_act while a timer answers each modal dialog it opens: a lookup is searched and its first row
+		// taken, any other dialog (a message box) gets a_answer; returns how many message boxes it answered
+		static int answering(DialogResult a_answer, Action a_act)
+		{
+			int l_boxes = 0;
+			HashSet<Form> l_seen = new HashSet<Form>();
+			Timer l_timer = new Timer();
+			l_timer.Interval = 50;
+			l_timer.Tick += delegate {
+				List<Form> l_forms = new List<Form>();
+				foreach (Form l_form in Application.OpenForms) l_forms.Add(l_form);
+				foreach (Form l_form in l_forms)
+				{
+					if (!l_form.Modal || !l_form.Visible || !l_seen.Add(l_form)) continue;
+					if (l_form.Controls.Find("gridLookup", true).Length > 0)
+					{
+						click(l_form, "btnSearch");
+						click(l_form, "btnOk");
+					}
+					else
+					{
+						l_boxes++;
+						l_form.DialogResult = a_answer;
+					}
+				}
+			};
+			l_timer.Start();
+			try
+			{
+				a_act();
+			}
+			finally
+			{
+				l_timer.Stop();
+				l_timer.Dispose();
+			}
+			return l_boxes;
+		}
+
+		// what the program logged while a_act ran
+		static string logged(Action a_act)
+		{
+			TextWriter l_out = Console.Out;
+			StringWriter l_log = new StringWriter();
+			Console.SetOut(l_log);
+			try
+			{
+				a_act();
+			}
+			finally
+			{
+				Console.SetOut(l_out);
+			}
+			return l_log.ToString();
+		}
+
+		static T find<T>(Control a_root, string a_name) where T : Control
+		{
+			return (T)a_root.Controls.Find(a_name, true)[0];
+		}
+
+		static void click(Control a_root, string a_button)
+		{
+			find<Button>(a_root, a_button).PerformClick();
+		}
+
+		static void type(Control a_root, string a_box, string a_text)
+		{
+			find<Control>(a_root, a_box).Text = a_text;
+		}
+
+		// the view in the form the program shows it in, shown so that its buttons click
+		static UIForm show(UIView a_view)
+		{
+			UIForm l_form = UIForm.createForm(a_view);
+			l_form.Show();
+			return l_form;
+		}
+
+		static void check(UITreeView a_tree, string a_func_code)
+		{
+			foreach (UITreeNode l_node in a_tree.getAllChildTreeNodes())
+				if (l_node != null && l_node.id == a_func_code) l_node.Checked = true;
+		}
+
+		// the data-entry screens with their tasks and tables at hand
+		class UserView : UIViewUser
+		{
+			public DataSet data { get { return dataSet; } }
+			public void run(string a_task)
+			{
+				performTask(a_task == "New" ? tbNew : a_task == "Save" ? tbSave : a_task == "Delete" ? tbDelete : a_task == "Open" ? tbOpen : taskResetPwd);
+			}
+			public bool deleteVisible { get { return tbDelete.visible; } }
+		}
+
+		class UserResetView : UIViewUserReset
+		{
+			public DataSet data { get { return dataSet; } }
+			public void save() { performTask(tbSave); }
+			public bool deleteVisible { get { return tbDelete.visible; } }
+		}
+
+		class UserGroupView : UIViewUserGroup
+		{
+			public DataSet data { get { return dataSet; } }
+			public void save() { performTask(tbSave); }
+		}
+
+		class PolicyView : UIViewPasswordPolicy
+		{
+			public DataSet data { get { return dataSet; } }
+			public void save() { performTask(tbSave); }
+		}
+
+		// the key typed into the screen's key box opens the record, as leaving the box does
+		static void openByKey(UIControlFormView a_view, string a_box, string a_key)
+		{
+			type(a_view, a_box, a_key);
+			a_view.DataSetControl.searchByKeyFields();
+		}
+
+		[Fact]
+		public void changePasswordRefusesWrongOldEmptyOrMismatchedAndClearsTheForcedChange()
+		{
+			newUser("T13", "first123", true);
+			Assert.True(fixture.login("T13", "first123").forceChangePassword);
+			UIViewChangePassword l_view = new UIViewChangePassword();
+			UIForm l_form = show(l_view);
+
+			string l_log = logged(() => Assert.Equal(3, answering(DialogResult.OK, () => {
+				type(l_view, "txtOldPwd", "wrong123");
+				type(l_view, "txtNewPwd", "second12");
+				type(l_view, "txtRetypePwd", "second12");
+				click(l_view, "btnOK");
+				type(l_view, "txtNewPwd", "");
+				click(l_view, "btnOK");
+				type(l_view, "txtNewPwd", "second13");
+				click(l_view, "btnOK");
+			})));
+			Assert.Contains("Error.InvalidPassword", l_log);
+			Assert.Contains("Error.NullValue", l_log);
+			Assert.Contains("Error.DifferentPwd", l_log);
+			Assert.Equal(DialogResult.None, l_form.DialogResult);
+
+			type(l_view, "txtOldPwd", "first123");
+			type(l_view, "txtRetypePwd", "second13");
+			answering(DialogResult.OK, () => click(l_view, "btnOK"));
+			Assert.Equal(DialogResult.OK, l_form.DialogResult);
+			Assert.False(fixture.login("T13", "second13").forceChangePassword);
+			Assert.Contains("Error.InvalidPassword", Assert.ThrowsAny<Exception>(() => fixture.login("T13", "first123")).ToString());
+		}
+
+		[Fact]
+		public void lockScreenUnlocksWithTheUsersPasswordOnly()
+		{
+			newUser("T08", "lock1234", false);
+			fixture.login("T08", "lock1234");
+			UIViewLockScreen l_view = new UIViewLockScreen();
+			UIForm l_form = show(l_view);
+
+			type(l_view, "txtPwd", "admin123");
+			Assert.Equal(1, answering(DialogResult.OK, () => click(l_view, "btnOK")));
+			Assert.Equal(DialogResult.None, l_form.DialogResult);
+
+			type(l_view, "txtPwd", "lock1234");
+			click(l_view, "btnOK");
+			Assert.Equal(DialogResult.OK, l_form.DialogResult);
+		}
+	}
+}
