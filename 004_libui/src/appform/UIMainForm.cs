@@ -833,14 +833,27 @@ namespace lib.ui.appform
                 }
             }
 
+            // Mono: child windows of an MdiClient taken off the form fail, and the form keeps the MdiClient it made
+            // itself as its MDI container; so every desktop stays on the form, only the one shown is visible and
+            // is made the form's MDI container
+            if (monoMdiContainer != null)
+            {
+                if (temp != null && Array.IndexOf(virtualDesktopForm, temp) < 0) this.Controls.Remove(temp);
+                foreach (MdiClient desktop in virtualDesktopForm)
+                {
+                    if (desktop.Parent != this) this.Controls.Add(desktop);
+                    desktop.Visible = desktop == currentDesktopForm;
+                }
+                monoMdiContainer.SetValue(this, this.currentDesktopForm);
+                this.currentDesktopForm.SendToBack();
+            }
+            else
 			//if requested MDI client is not equal to the current MDI client
             if (currentDesktopForm != temp)
             {
 				//remove the current MDI form, put the requested MDI form
                 this.Controls.Remove(temp);
 
-                // Mono's Form keeps the MdiClient it made itself as its MDI container: point it at the desktop shown
-                if (monoMdiContainer != null) monoMdiContainer.SetValue(this, this.currentDesktopForm);
                 this.Controls.Add(this.currentDesktopForm);
 			}
 	    }
