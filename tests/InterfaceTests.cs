@@ -101,11 +101,11 @@ namespace tests
 		[Fact]
 		public void schedulerImportsAndExportsAtTheSetTime()
 		{
-			string l_file = writeCsv("cash_move_{yyyyMMdd}.csv", "move_no,trade_date,account_no,ccy,amount",
-				"C9001," + today.ToString("yyyy-MM-dd") + ",A009,USD,-1000");
-			setFiles("SetUploadFile", "2", l_file);
+			string l_file = writeCsv("trade_{yyyyMMdd}.csv", "trade_no,trade_date,account_no,stock_code,quantity,price",
+				"T9301," + today.ToString("yyyy-MM-dd") + ",A012,0002,500,78");
+			setFiles("SetUploadFile", "1", l_file);
 			string l_out = Path.Combine(dir, "export_{yyyyMMdd}.csv");
-			setFiles("SetExportFile", "2", l_out);
+			setFiles("SetExportFile", "1", l_out);
 			// the timer reads the time from the main form's server clock: a bare main form holding one
 			UIMainForm l_main = (UIMainForm)FormatterServices.GetUninitializedObject(typeof(UIMainForm));
 			GC.SuppressFinalize(l_main);
@@ -117,7 +117,7 @@ namespace tests
 			UIViewInterfaceFile.Setting l_setting = new UIViewInterfaceFile.Setting();
 			l_setting.autoImport = l_setting.autoExport = true;
 			l_setting.autoImportTime = l_setting.autoExportTime = l_main.serverClock.getServerTime().AddSeconds(2);
-			l_setting.selectedImportItems = l_setting.selectedExportItems = "2";
+			l_setting.selectedImportItems = l_setting.selectedExportItems = "1";
 			l_view.setMiscSettings(Library.toXml(l_setting));
 
 			string l_exported = TemplateConvertor.convertTemplate(l_out, today);
@@ -129,7 +129,7 @@ namespace tests
 			UIMainForm.activeMainForm = l_active;
 
 			Assert.Equal(0, l_messages);
-			Assert.Contains("C9001," + today.ToString("yyyy-MM-dd") + ",A009,USD,-1000", File.ReadAllText(l_exported));
+			Assert.Contains("T9301," + today.ToString("yyyy-MM-dd") + ",A012,0002,500,78", File.ReadAllText(l_exported));
 		}
 
 		// answers every message box the steps show with Yes (or OK); how many were shown

@@ -51,7 +51,8 @@ namespace standin
 		static string[] sqlFiles(string a_sql_dir, string a_kind)
 		{
 			string[] l_files = Directory.GetFiles(a_sql_dir, a_kind + "*.sql");
-			Array.Sort(l_files, StringComparer.Ordinal);
+			// without the extension, so that e.g. seed.sql comes before seed-<area>.sql
+			Array.Sort(l_files, delegate (string a, string b) { return string.CompareOrdinal(Path.GetFileNameWithoutExtension(a), Path.GetFileNameWithoutExtension(b)); });
 			return l_files;
 		}
 
