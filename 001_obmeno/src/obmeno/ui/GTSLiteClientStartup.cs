@@ -59,7 +59,8 @@ namespace obmeno.ui
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void Application_ThreadException(object sender, ThreadExceptionEventArgs e)
         {
-            ClientLib.errHandle(null, e.Exception);
+            // shown over the main window once it runs (Form.ActiveForm can be null, e.g. without a window manager)
+            ClientLib.errHandle(UIMainForm.activeMainForm, e.Exception);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
