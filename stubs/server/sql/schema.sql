@@ -67,7 +67,7 @@ create table sys_lookup (
   primary key (lookup_type, code));
 
 create table user_setting (
-  setting_id varchar(40) primary key, user_code varchar(20), setting_name varchar(200), desktop int, window_state int,
+  setting_id varchar(40) primary key, user_code varchar(20), setting_name varchar(200), desktop int, window_state varchar(20),
   x int, y int, width int, height int, misc_setting varchar(4000), fore_color int, back_color int, scale_size decimal,
   group_code varchar(50), locked char(1), profile_name varchar(60), sys_user varchar(20), sys_updtime datetime);
 
