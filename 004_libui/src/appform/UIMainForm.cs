@@ -25,6 +25,7 @@ namespace lib.ui.appform
         {
             public UIFunctionForm form;
             public string miscSetting;
+            public short desktop;
 
             [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
             public SaveFormSetting(UIFunctionForm a_form, string a_setting)
@@ -984,6 +985,7 @@ namespace lib.ui.appform
 
                             form.setMiscSettings(row["misc_setting"].ToString());
                             customizedDesignTimeSettings.Add(new SaveFormSetting(form, row["misc_setting"].ToString()));
+                            customizedDesignTimeSettings[customizedDesignTimeSettings.Count - 1].desktop = desktop;
                         }
                     }
                 }
@@ -999,6 +1001,7 @@ namespace lib.ui.appform
                 try
                 {
                     UIFunctionForm form = save.form;
+                    currentDeskTop = save.desktop;
                     showForm(form);
 
                 }
