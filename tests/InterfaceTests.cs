@@ -29,12 +29,7 @@ namespace tests
 
 		public InterfaceTests(StandInServerFixture a_fixture)
 		{
-			AppInfo.HostRemoting = "127.0.0.1";
-			AppInfo.PortRemoting = a_fixture.port;
-			AppInfo.DefaultSecuritySession = UIViewLogin.loginServer("127.0.0.1", a_fixture.port, "HK", "ST01", "eng", "ADMIN", "admin123", null)
-				.session.createClientSecuritySession();
-			ClientInfo.CurrentLogonUser = AppInfo.DefaultSecuritySession.user;
-			ClientInfo.initSetupSetting();
+			a_fixture.login("ADMIN", "admin123");
 			Directory.CreateDirectory(dir);
 			today = ClientLib.getServerSysDate();
 		}
