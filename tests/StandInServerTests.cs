@@ -25,6 +25,7 @@ namespace tests
 	{
 		public Process server;
 		public int port;
+		public int smtpPort;
 		public string dir = Path.Combine(Path.GetTempPath(), "standin-test-" + Guid.NewGuid().ToString("N"));
 
 		static int freePort()
@@ -39,9 +40,10 @@ namespace tests
 		public StandInServerFixture()
 		{
 			port = freePort();
+			smtpPort = freePort();
 			string l_exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "standin-server.exe");
 			ProcessStartInfo l_start = new ProcessStartInfo("mono", "\"" + l_exe + "\" --port " + port + " --bc-port " + freePort()
-				+ " --smtp-port 0 --db \"" + dir + "/standin.db\" --files \"" + dir + "/files\" --spool \"" + dir + "/spool\"");
+				+ " --smtp-port " + smtpPort + " --db \"" + dir + "/standin.db\" --files \"" + dir + "/files\" --spool \"" + dir + "/spool\"");
 			l_start.UseShellExecute = false;
 			l_start.RedirectStandardOutput = true;
 			server = Process.Start(l_start);

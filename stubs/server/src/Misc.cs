@@ -100,6 +100,9 @@ namespace standin
 		/// </summary>
 		public void sendEmail(string a_smtp_server, string a_smtp_user_and_pwd, Email a_email, string a_attach_server_path)
 		{
+			// as SmtpClient.Send answers; Mono's pickup folder would write such a mail
+			if (Library.getEmails(a_email.to).Length + Library.getEmails(a_email.cc).Length + Library.getEmails(a_email.bcc).Length == 0)
+				throw new InvalidOperationException("A recipient must be specified.");
 			string l_from = Library.isEmpty(a_email.from) ? Db.query("SystemSetting.Get", null).Rows[0]["email_from"].ToString() : a_email.from;
 			IList l_files = new ArrayList(a_email.attachments);
 			if (!Library.isEmpty(a_attach_server_path)) l_files.Add(a_attach_server_path);
@@ -147,15 +150,18 @@ namespace standin
 	public class FaxImpl : IFaxService
 	{
 		/// <summary>
-		/// record the fax in mail_outbox and copy its readable attachments to the spool's fax folder
+		/// record the fax in mail_outbox and spool it to the fax folder: a job file yyyyMMddHHmmssfff.fax with the
+		/// numbers and subject, and copies of its readable attachments named after the same stamp
 		/// </summary>
 		public void send(Fax a_doc)
 		{
 			EmailImpl.outbox("F", null, a_doc.to, null, null, a_doc.subject, null, a_doc.attachments);
 			string l_dir = EmailImpl.spoolFolder("fax");
+			string l_stamp = DateTime.Now.ToString("yyyyMMddHHmmssfff");
+			File.WriteAllText(Path.Combine(l_dir, l_stamp + ".fax"), "To: " + a_doc.to + "\r\nSubject: " + a_doc.subject + "\r\n");
 			foreach (string l_file in a_doc.attachments)
 				if (File.Exists(l_file))
-					File.Copy(l_file, Path.Combine(l_dir, DateTime.Now.ToString("yyyyMMddHHmmssfff") + "_" + Path.GetFileName(l_file)));
+					File.Copy(l_file, Path.Combine(l_dir, l_stamp + "_" + Path.GetFileName(l_file)));
 		}
 
 		public void sendFaxes(IList a_list)

@@ -77,6 +77,7 @@ namespace standin
 			RemotingConfiguration.CustomErrorsMode = CustomErrorsModes.Off;
 
 			Db.open(Config.dbFile, Config.sqlDir, Config.init);
+			seedFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "files"), Config.filesDir);
 			SecurityImpl.initPasswords();
 
 			BroadcastImpl l_broadcast = new BroadcastImpl();
@@ -108,6 +109,22 @@ namespace standin
 			if (l_smtp != null) l_smtp.stop();
 			Db.close();
 			return 0;
+		}
+
+		/// <summary>
+		/// copy the files shipped beside the server (files/..., e.g. the send-document templates) that the
+		/// files folder lacks
+		/// </summary>
+		static void seedFiles(string a_from, string a_to)
+		{
+			if (!Directory.Exists(a_from)) return;
+			foreach (string l_file in Directory.GetFiles(a_from, "*", SearchOption.AllDirectories))
+			{
+				string l_dest = Path.Combine(a_to, l_file.Substring(a_from.Length + 1));
+				if (File.Exists(l_dest)) continue;
+				Directory.CreateDirectory(Path.GetDirectoryName(l_dest));
+				File.Copy(l_file, l_dest);
+			}
 		}
 
 		/// <summary>
