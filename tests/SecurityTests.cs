@@ -51,12 +51,13 @@ namespace tests
 			security.setPasswordInfo("DEFAULT", a_user, l_info);
 		}
 
-		// runs a_act while a timer answers each modal dialog it opens: a lookup is searched and its first row
-		// taken, any other dialog (a message box) gets a_answer; returns how many message boxes it answered
+		// runs a_act while a timer answers each modal dialog it opens, a tick after it shows: a lookup is
+		// searched and its first row taken, any other dialog (a message box) is answered a_answer by its
+		// button; returns how many message boxes it answered
 		static int answering(DialogResult a_answer, Action a_act)
 		{
 			int l_boxes = 0;
-			HashSet<Form> l_seen = new HashSet<Form>();
+			Dictionary<Form, int> l_seen = new Dictionary<Form, int>();
 			Timer l_timer = new Timer();
 			l_timer.Interval = 50;
 			l_timer.Tick += delegate {
@@ -64,17 +65,21 @@ namespace tests
 				foreach (Form l_form in Application.OpenForms) l_forms.Add(l_form);
 				foreach (Form l_form in l_forms)
 				{
-					if (!l_form.Modal || !l_form.Visible || !l_seen.Add(l_form)) continue;
+					if (!l_form.Modal || !l_form.Visible) continue;
+					int l_ticks;
+					l_seen.TryGetValue(l_form, out l_ticks);
+					l_seen[l_form] = ++l_ticks;
+					if (l_ticks != 2) continue;
 					if (l_form.Controls.Find("gridLookup", true).Length > 0)
 					{
 						click(l_form, "btnSearch");
 						click(l_form, "btnOk");
+						continue;
 					}
-					else
-					{
-						l_boxes++;
-						l_form.DialogResult = a_answer;
-					}
+					l_boxes++;
+					foreach (Control l_button in l_form.Controls)
+						if (l_button is Button && ((Button)l_button).DialogResult == a_answer) ((Button)l_button).PerformClick();
+					if (l_form.Visible) l_form.DialogResult = a_answer;
 				}
 			};
 			l_timer.Start();
@@ -166,11 +171,12 @@ namespace tests
 			public void save() { performTask(tbSave); }
 		}
 
-		// the key typed into the screen's key box opens the record, as leaving the box does
-		static void openByKey(UIControlFormView a_view, string a_box, string a_key)
+		// the record of the key, opened as the screen's key search does
+		static void openByKey(UIControlFormView a_view, string a_column, string a_key)
 		{
-			type(a_view, a_box, a_key);
-			a_view.DataSetControl.searchByKeyFields();
+			ParameterRow l_key = new ParameterRow();
+			l_key.addParameter(a_column, a_key);
+			a_view.DataSetControl.searchByKeyFields(l_key);
 		}
 
 		[Fact]
@@ -219,6 +225,50 @@ namespace tests
 			type(l_view, "txtPwd", "lock1234");
 			click(l_view, "btnOK");
 			Assert.Equal(DialogResult.OK, l_form.DialogResult);
+		}
+			[Fact]
+		public void userIsCreatedWithRightsGroupAndRemarkThenEditedReopenedAndDeleted()
+		{
+			fixture.login("ADMIN", "admin123");
+			UserView l_view = new UserView();
+			UIForm.createForm(l_view);
+			l_view.run("New");
+			DataRow l_user = l_view.data.Tables["users"].Rows[0];
+			Assert.Equal("A", l_user["user_status"]);
+			l_user["user_code"] = "T14";
+			l_user["name"] = "Fourteen";
+			check(find<UITreeView>(l_view, "funcTree"), "SEC.ForceLogout");
+			l_view.data.Tables["usergroup_member"].Rows.Add(new object[] { "STAFF", "Staff" });
+			DataRow l_remark = l_view.data.Tables["user_remark"].NewRow();
+			l_remark["remark_code"] = "DEPT";
+			l_remark["remark"] = "Sales";
+			l_view.data.Tables["user_remark"].Rows.Add(l_remark);
+			type(l_view, "txtNewPwd", "pass1414");
+			type(l_view, "txtRetypePwd", "pass1414");
+			answering(DialogResult.OK, () => l_view.run("Save"));
+
+			openByKey(l_view, "user_code", "T14");
+			Assert.Equal("Fourteen", l_view.data.Tables["users"].Rows[0]["name"]);
+			Assert.Equal("STAFF", l_view.data.Tables["usergroup_member"].Rows[0]["usergroup_code"]);
+			Assert.Equal("SEC.ForceLogout", l_view.data.Tables["user_access"].Rows[0]["func_code"]);
+			Assert.Equal(ClientInfo.msg("Lookup.USER_REMARK.DEPT"), l_view.data.Tables["user_remark"].Rows[0]["name"]);
+			l_view.data.Tables["users"].Rows[0]["license_type"] = "AGENT";
+			find<UICheckBox>(l_view, "cbPwdNeverExpire").Checked = true;
+			answering(DialogResult.OK, () => l_view.run("Save"));
+
+			fixture.login("T14", "pass1414");
+			DataTable l_menu = security.getUserAccessFunction("eng");
+			Assert.NotEmpty(l_menu.Select("func_code = 'SEC.ForceLogout'"));
+			Assert.NotEmpty(l_menu.Select("func_code = 'SYS.LockScreen'"));
+			Assert.True(security.getPasswordInfo("DEFAULT", "T14").passwordNeverExpired);
+
+			fixture.login("ADMIN", "admin123");
+			openByKey(l_view, "user_code", "T14");
+			Assert.Equal("AGENT", l_view.data.Tables["users"].Rows[0]["license_type"]);
+			answering(DialogResult.Yes, () => l_view.run("Delete"));
+			ParameterRow l_key = new ParameterRow();
+			l_key.addParameter("user_code", "T14");
+			Assert.Equal(0, ClientInfo.CurrentDBEngine.retrieveControlDataSet("USER", l_key).Tables["users"].Rows.Count);
 		}
 	}
 }
