@@ -162,6 +162,7 @@ namespace tests
 		class UserGroupView : UIViewUserGroup
 		{
 			public DataSet data { get { return dataSet; } }
+			public void clear() { performTask(tbNew); }
 			public void save() { performTask(tbSave); }
 		}
 
@@ -269,6 +270,125 @@ namespace tests
 			ParameterRow l_key = new ParameterRow();
 			l_key.addParameter("user_code", "T14");
 			Assert.Equal(0, ClientInfo.CurrentDBEngine.retrieveControlDataSet("USER", l_key).Tables["users"].Rows.Count);
+		}
+			[Fact]
+		public void lockedUserIsResetAndAWebUserGetsTheInternetPolicy()
+		{
+			newUser("T14L", "lockd123", false);
+			for (int i = 0; i < 5; i++) Assert.ThrowsAny<Exception>(() => fixture.login("T14L", "wrong123"));
+			SetFeature("UseInternetPwdPolicyForWebUser", "Y");
+			try
+			{
+				fixture.login("ADMIN", "admin123");
+				UserView l_view = new UserView();
+				UIForm.createForm(l_view);
+				openByKey(l_view, "user_code", "T14L");
+				Assert.StartsWith(ClientInfo.msg("Status") + " : Locked", find<Label>(l_view, "lblLoginStatus").Text);
+				answering(DialogResult.Yes, () => l_view.run("Reset"));
+				Assert.Equal("", find<Label>(l_view, "lblLoginStatus").Text ?? "");
+
+				// abcdef1 meets DEFAULT (6 long, 1 digit), not INTERNET (8 long, 2 digits)
+				l_view.data.Tables["users"].Rows[0]["license_type"] = "WEB";
+				type(l_view, "txtNewPwd", "abcdef1");
+				type(l_view, "txtRetypePwd", "abcdef1");
+				Assert.Contains("Error.PasswordPolicyMinLength", Assert.ThrowsAny<Exception>(() => l_view.run("Save")).ToString());
+			}
+			finally
+			{
+				SetFeature("UseInternetPwdPolicyForWebUser", "N");
+			}
+			fixture.login("T14L", "lockd123");
+		}
+
+		// a system feature set as the feature screen saves it; it applies from the next login
+		static void SetFeature(string a_key, string a_value)
+		{
+			DataTable l_table = new DataTable("system_feature");
+			l_table.Columns.Add("feature_key");
+			l_table.Columns.Add("feature_value");
+			l_table.Rows.Add(a_key, "");
+			l_table.AcceptChanges();
+			l_table.Rows[0]["feature_value"] = a_value;
+			Transaction l_tran = new Transaction();
+			l_tran.addDataTable(l_table);
+			ClientInfo.CurrentDBEngine.executeTransaction(l_tran);
+		}
+
+		[Fact]
+		public void userResetLeavesOnlyThePasswordEditableAndStoresIt()
+		{
+			newUser("T15", "reset123", false);
+			UserResetView l_view = new UserResetView();
+			UIForm.createForm(l_view);
+			Assert.False(l_view.deleteVisible);
+			openByKey(l_view, "user_code", "T15");
+			Assert.True(find<UITextBox>(l_view, "txtName").ReadOnly);
+			Assert.False(find<UITextBox>(l_view, "txtNewPwd").ReadOnly);
+			type(l_view, "txtNewPwd", "reset456");
+			type(l_view, "txtRetypePwd", "reset456");
+			answering(DialogResult.OK, () => l_view.save());
+			fixture.login("T15", "reset456");
+		}
+
+		[Fact]
+		public void userGroupWithMemberAndRightsGivesTheMemberItsFunctionsAtTheNextLogin()
+		{
+			newUser("T16", "group123", false);
+			UserGroupView l_view = new UserGroupView();
+			UIForm.createForm(l_view);
+			l_view.clear();
+			DataRow l_group = l_view.data.Tables["usergroup"].Rows[0];
+			l_group["usergroup_code"] = "G16";
+			l_group["name"] = "Group 16";
+			DataRow l_member = l_view.data.Tables["usergroup_member"].NewRow();
+			l_member["user_code"] = "T16";
+			l_view.data.Tables["usergroup_member"].Rows.Add(l_member);
+			check(find<UITreeView>(l_view, "funcTree"), "SEC.PasswordPolicy");
+			answering(DialogResult.OK, () => l_view.save());
+
+			openByKey(l_view, "usergroup_code", "G16");
+			Assert.Equal("T16", l_view.data.Tables["usergroup_member"].Rows[0]["name"]);
+			Assert.Equal("SEC.PasswordPolicy", l_view.data.Tables["usergroup_access"].Rows[0]["func_code"]);
+			fixture.login("T16", "group123");
+			Assert.NotEmpty(security.getUserAccessFunction("eng").Select("func_code = 'SEC.PasswordPolicy'"));
+		}
+
+		[Fact]
+		public void passwordPolicyEditedOnTheScreenLimitsTheNextPasswordChange()
+		{
+			newUser("T17", "policy12", false);
+			PolicyView l_view = new PolicyView();
+			answering(DialogResult.OK, () => UIForm.createForm(l_view));
+			DataRow l_policy = l_view.data.Tables["password_policy"].Rows[0];
+			Assert.Equal("DEFAULT", l_policy["policy_code"]);
+			l_policy["max_pwd_length"] = 12m;
+			answering(DialogResult.OK, () => l_view.save());
+
+			Exception l_error = Assert.ThrowsAny<Exception>(() => security.setPassword("DEFAULT", "T17", "policy1234567"));
+			Assert.Contains("Error.PasswordPolicyMaxLength", l_error.ToString());
+			security.setPassword("DEFAULT", "T17", "policy345");
+		}
+
+		[Fact]
+		public void forceLogoutEndsTheChosenSessionAndTheServerRefusesItsNextCall()
+		{
+			newUser("T18", "force123", false);
+			lib.security.SecuritySession l_target = fixture.login("T18", "force123").session;
+			fixture.login("ADMIN", "admin123");
+			UIViewForceLogout l_view = new UIViewForceLogout();
+			show(l_view);
+			UIGrid l_grid = find<UIGrid>(l_view, "gridSess");
+			l_grid.ClearSelection();
+			foreach (DataGridViewRow l_row in l_grid.Rows)
+				if (l_row.DataBoundItem != null && ((DataRowView)l_row.DataBoundItem)["session_id"].ToString() == l_target.session_id)
+					l_row.Selected = true;
+			Assert.Single(l_grid.getSelectedRows());
+
+			answering(DialogResult.Yes, () => click(l_view, "btnLogout"));
+			Assert.Empty(((DataTable)l_grid.DataSource).Select("session_id = '" + l_target.session_id + "'"));
+			Assert.NotEmpty(((DataTable)l_grid.DataSource).Select("user_code = 'ADMIN'"));
+			AppInfo.DefaultSecuritySession = l_target.createClientSecuritySession();
+			Assert.Contains("Error.SessionExpired", Assert.ThrowsAny<Exception>(() => security.getUserRemarks()).ToString());
 		}
 	}
 }

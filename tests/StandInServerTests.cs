@@ -57,12 +57,13 @@ namespace tests
 
 		/// <summary>
 		/// logs a_user in to this server as the program's start and UIViewLogin do: the client's lookup
-		/// processer, the session and the user's station kept in AppInfo and ClientInfo, then
+		/// processer and setup setting, the session and the user's station kept in AppInfo and ClientInfo, then
 		/// ClientInfo.initSetupSetting
 		/// </summary>
 		public SecurityServiceLoginInfo login(string a_user, string a_pwd)
 		{
 			ClientInfo.LookupProcesser = new obmeno.ui.GTSLiteLookupTableProcesser();
+			ClientInfo.ClientSetupSetting = new obmeno.ui.GTSLiteClientSetupSetting();
 			AppInfo.HostRemoting = "127.0.0.1";
 			AppInfo.PortRemoting = port;
 			SecurityServiceLoginInfo l_result = UIViewLogin.loginServer("127.0.0.1", port, "HK", "ST01", "eng", a_user, a_pwd, null);
