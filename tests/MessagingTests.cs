@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using lib.data;
 using lib.exception;
@@ -221,14 +222,23 @@ namespace tests
 		}
 
 		[Fact]
-		public void browserViewOpensAndNavigatesWithoutAPageEngine()
+		public void browserOpensFromTheMenuNavigatesAndOpensANewWindowAsAnotherView()
 		{
-			UIViewBrowser l_view = show(new UIViewBrowser());
+			UIMainForm l_main = new UIMainForm();
+			l_main.initForm(null);
+			l_main.Show();
+			UIMainForm.activeMainForm = l_main;
+			UIViewBrowser l_view = (UIViewBrowser)((UIFunctionForm)l_main.startFunction("TLS.Browser", true)).view;
 			l_view.gotoURL("about:blank");
 			Application.DoEvents();
-			// no ActiveX browser under Mono: no native object to hand to a new window
-			Assert.Null(l_view.browser.Application);
-			l_view.FindForm().Dispose();
+
+			// a page asking for a new window, as the native browser's NewWindow2 reports it (Mono's has none)
+			UIBrowserNavigatingEventArgs l_args = new UIBrowserNavigatingEventArgs();
+			typeof(UIBrowser).GetMethod("OnStartNewWindow", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(l_view.browser, new object[] { l_args });
+
+			Assert.Equal(2, Application.OpenForms.Cast<Form>().Count(f => f != l_main && f.Controls.Find("browser", true).Length > 0));
+			Assert.Null(l_args.AutomationObject);
+			l_main.Dispose();
 		}
 	}
 }
