@@ -139,6 +139,12 @@ namespace tests
 			l_fax.subject = "Statement";
 			Assert.Equal("Error.NoFaxNumber", Assert.Throws<AppException>(() => l_fax.send()).getReskey());
 			l_fax.FindForm().Dispose();
+
+			SendDocView l_doc = show(new SendDocView());
+			l_doc.fill("", "", "Statement", "body", attachment);
+			Exception l_error = Assert.Throws<TargetInvocationException>(() => l_doc.sendUnasked()).InnerException;
+			Assert.Equal("UIViewSendDoc.NoRecipient", ((AppException)l_error).getReskey());
+			l_doc.FindForm().Dispose();
 			Assert.Empty(spooled("mail", "*.eml"));
 			Assert.Empty(spooled("fax", "*.fax"));
 		}
@@ -166,7 +172,7 @@ namespace tests
 			public void fill(string a_to, string a_fax, string a_subject, string a_content, string a_file)
 			{
 				cbEmail.Checked = true;
-				cbFax.Checked = true;
+				cbFax.Checked = a_fax != "";
 				txtTo.Text = a_to;
 				txtFaxNo.Text = a_fax;
 				txtSubject.Text = a_subject;
@@ -174,6 +180,8 @@ namespace tests
 				tableAttach.Rows.Add(a_file);
 			}
 			public void send() { btnSend.PerformClick(); }
+			// the button's own click without its confirmation and error box
+			public void sendUnasked() { typeof(UIButton).GetMethod("callOnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(btnSend, new object[] { EventArgs.Empty }); }
 		}
 
 		[Fact]
