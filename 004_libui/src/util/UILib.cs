@@ -126,6 +126,8 @@ namespace lib.ui.util
 				view.setTimeToClose(a_seconds);
 				form.ShowDialog(a_owner);
 			}
+			// the view disposes its form (UIView.closeForm); Mono then leaves the owner disabled
+			if (a_owner != null) a_owner.Enabled = true;
 		}
 
 		/// <summary>
