@@ -1127,6 +1127,12 @@ namespace lib.ui.appform
             // Stop the MDIContainer(or MainForm) from closing unless the user confirms
             e.Cancel = !askQuit();
 
+            // asked here, not in OnClosed: Mono has closed the child windows by then, so there would be no desktop to save
+            if (!e.Cancel && ClientInfo.CurrentFeature.AskSaveDesktopWhenQuit && ClientLib.showConfirm(this, ClientInfo.msg("Msg.SaveDesktopSettingWhenQuit"), MessageBoxButtons.YesNo) == DialogResult.Yes) {
+                    Cursor.Current = Cursors.WaitCursor;
+                    saveSettings(null);
+            }
+
             base.OnClosing(e);
             
         }
@@ -1135,11 +1141,6 @@ namespace lib.ui.appform
         protected override void OnClosed(System.EventArgs e)
         {
             base.OnClosed(e); // allow parent to handle this event
-
-            if (ClientInfo.CurrentFeature.AskSaveDesktopWhenQuit && ClientLib.showConfirm(this, ClientInfo.msg("Msg.SaveDesktopSettingWhenQuit"), MessageBoxButtons.YesNo) == DialogResult.Yes) {
-                    Cursor.Current = Cursors.WaitCursor;
-                    saveSettings(null);
-            }
 
             logout(); // Close the app, any exeptions throwns away
         }
