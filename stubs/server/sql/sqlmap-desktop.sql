@@ -33,7 +33,8 @@ select m.user_code from usergroup_today_news g join usergroup_member m on m.user
 where g.news_id = :news_id
 
 --@ UIViewSendTodayNews.GetNews
-select news_id, subject, content, sys_updtime, sys_user from today_news where date(sys_updtime) = date(:today)
+-- action: the screen's tick column ('Y' marks a news to delete)
+select 'N' action, news_id, subject, content, sys_updtime, sys_user from today_news where date(sys_updtime) = date(:today)
 order by sys_updtime desc
 
 --@ UIViewSendTodayNews.DeleteNews
