@@ -191,8 +191,10 @@ namespace tests
 			ReportData l_data = service<IReportService>(ServiceNames.REPORT).getReport(l_param);
 
 			string[] l_lines = System.Text.Encoding.UTF8.GetString(l_data.data).Split('\n');
-			Assert.Equal(new string[] { "RPTDOC 1", "PAGE", "Today's News", "", "subject  content  sys_user  sys_updtime" }, new ArraySegment<string>(l_lines, 0, 5));
-			Assert.StartsWith("Welcome  The stand-in server is running.  ADMIN", l_lines[5]);
+			Assert.Equal(new string[] { "RPTDOC 1", "PAGE", "Today's News" }, new ArraySegment<string>(l_lines, 0, 3));
+			Assert.StartsWith("Date: ", l_lines[3]);     // the report's criteria, then a blank line
+			Assert.Equal(new string[] { "User: USER1", "", "subject  content  sys_user  sys_updtime" }, new ArraySegment<string>(l_lines, 4, 3));
+			Assert.StartsWith("Welcome  The stand-in server is running.  ADMIN", l_lines[7]);
 			Assert.False(l_data.isNoData);
 		}
 
