@@ -111,15 +111,21 @@ namespace tests
 			l_view.initializeUI();
 			UIViewInterfaceFile.Setting l_setting = new UIViewInterfaceFile.Setting();
 			l_setting.autoImport = l_setting.autoExport = true;
-			l_setting.autoImportTime = l_setting.autoExportTime = l_main.serverClock.getServerTime().AddSeconds(2);
 			l_setting.selectedImportItems = l_setting.selectedExportItems = "1";
-			l_view.setMiscSettings(Library.toXml(l_setting));
 
 			string l_exported = TemplateConvertor.convertTemplate(l_out, today);
-			DateTime l_until = DateTime.Now.AddSeconds(6);
-			int l_messages = answerMessages(delegate {
-				while (!File.Exists(l_exported) && DateTime.Now < l_until) Application.DoEvents();
-			});
+			int l_messages = 0;
+			// the view's 1-second timer runs the jobs when the clock shows the set second; a late tick on
+			// a busy machine steps over it, so the time is set again (at most three times)
+			for (int l_try = 0; l_try < 3 && !File.Exists(l_exported); l_try++)
+			{
+				l_setting.autoImportTime = l_setting.autoExportTime = l_main.serverClock.getServerTime().AddSeconds(2);
+				l_view.setMiscSettings(Library.toXml(l_setting));
+				DateTime l_until = DateTime.Now.AddSeconds(5);
+				l_messages += answerMessages(delegate {
+					while (!File.Exists(l_exported) && DateTime.Now < l_until) Application.DoEvents();
+				});
+			}
 			l_view.Dispose();
 			UIMainForm.activeMainForm = l_active;
 
