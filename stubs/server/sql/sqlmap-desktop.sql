@@ -34,7 +34,7 @@ where g.news_id = :news_id
 
 --@ UIViewSendTodayNews.GetNews
 -- action: the screen's tick column ('Y' marks a news to delete)
-select 'N' action, news_id, subject, content, sys_updtime, sys_user from today_news where date(sys_updtime) = date(:today)
+select action, news_id, subject, content, sys_updtime, sys_user from today_news where date(sys_updtime) = date(:today)
 order by sys_updtime desc
 
 --@ UIViewSendTodayNews.DeleteNews
