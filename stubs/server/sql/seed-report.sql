@@ -23,7 +23,7 @@ insert into report_sort (report_key, seq, name, caption, order_by) values
 -- Today's News as a menu report: the day and the user
 insert into report_param (report_key, seq, col_name, data_type, caption, lookup_key, lookup_con, in_list, "default", where_cond, chk_value, hide) values
  ('lib.report.RptTodayNews', 1, 'a_today', 'D', 'Date', null, null, null, 'SYSDATE', null, null, 'N'),
- ('lib.report.RptTodayNews', 2, 'a_user_code', 'S', 'User', 'USER', null, 'Y', null, null, null, 'N');
+ ('lib.report.RptTodayNews', 2, 'a_user_code', 'S', 'User', 'USER', null, 'Y', null, null, 'OPTIONAL', 'N');
 
 insert into cacc_cash_txn (txn_id, account_no, ccy, txn_date, amount, remark) values
  ('C0001', 'A1001', 'HKD', date('now', 'localtime', 'start of month', '-5 days'), 100000, 'Opening deposit'),
