@@ -493,6 +493,7 @@ namespace tests
 			a_grid.DataSource = codeTable();
 			a_grid.Location = new Point(10, 40);
 			a_grid.Size = new Size(200, 100);
+			a_grid.gridAttribute.columnAutoResize = false;   // columns keep the widths set (no fill, which Mono applies at a later layout)
 			l_designer.getDesignerView().Controls.Add(a_label);
 			l_designer.getDesignerView().Controls.Add(a_grid);
 			return l_designer;
