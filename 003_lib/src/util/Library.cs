@@ -93,6 +93,8 @@ namespace lib.util
 			consoleWriter = new StreamWriter(new ConsoleFileStream(l_path, FileMode.Append));
 			consoleWriter.AutoFlush = true;
 			Console.SetOut(consoleWriter);
+			// the log file is finalized at exit while finalizers still log: give the console back first
+			AppDomain.CurrentDomain.ProcessExit += delegate { closeConsoleWriter(); };
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
