@@ -82,6 +82,8 @@ namespace tests
 		}
 	}
 
+	// in the collection of the other server tests: the services are found through AppInfo's host and port
+	[Collection("WinForms")]
 	public class StandInServerTests : IClassFixture<StandInServerFixture>
 	{
 		StandInServerFixture fixture;
