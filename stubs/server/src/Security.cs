@@ -8,6 +8,7 @@
 using System;
 using System.Collections;
 using System.Data;
+using System.IO;
 using System.Text;
 using lib.data;
 using lib.exception;
@@ -113,9 +114,10 @@ namespace standin
 			l_version.filesVersion = new Hashtable();
 			Hashtable l_info = new Hashtable();
 			l_info["clr_version"] = Environment.Version.ToString();
-			l_info["url"] = "";
-			l_info["installer_url"] = "";
-			l_info["program_name"] = "";
+			// the installer folder shipped in files/installer; the client copies it and runs "sh upgrade.sh"
+			l_info["url"] = "upgrade.sh";
+			l_info["installer_url"] = new Uri(Path.GetFullPath(Path.Combine(Config.filesDir, "installer"))).AbsoluteUri;
+			l_info["program_name"] = "sh";
 			l_version.info = l_info;
 			return l_version;
 		}
