@@ -7,8 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Windows.Forms;
 using lib.data;
 using lib.info;
@@ -26,6 +24,9 @@ namespace tests
 	{
 		StandInServerFixture fixture;
 		string dir = Path.Combine(Path.GetTempPath(), "ReportTests-" + Guid.NewGuid().ToString("N"));
+		// files chosen in a file dialog lie in the temporary folder itself: Mono's dialog starts in the last
+		// folder it used and hangs on Save when that folder is gone
+		string dialogFile(string a_name) { return dir + "-" + a_name; }
 
 		public ReportTests(StandInServerFixture a_fixture)
 		{
@@ -36,6 +37,7 @@ namespace tests
 		public void Dispose()
 		{
 			Directory.Delete(dir, true);
+			foreach (string l_file in Directory.GetFiles(Path.GetTempPath(), Path.GetFileName(dir) + "-*")) File.Delete(l_file);
 		}
 
 		// the main window of a_user's session, holding the functions the server grants, as the login opens it
@@ -48,6 +50,12 @@ namespace tests
 			l_main.Show();
 			UIMainForm.activeMainForm = l_main;
 			return l_main;
+		}
+
+		// the screen of a menu function, opened as the menu does
+		static UIFunctionFormView open(UIMainForm a_main, string a_func_code)
+		{
+			return ((UIFunctionForm)a_main.startFunction(a_func_code, true)).view;
 		}
 
 		static T find<T>(Control a_root, string a_name) where T : Control
@@ -128,7 +136,7 @@ namespace tests
 		public void reportFromTheMenuRunsWithItsCriteriaAndSortAndSavesThePreview()
 		{
 			UIMainForm l_main = mainForm("ADMIN", "admin123");
-			UIViewReport l_view = (UIViewReport)((UIFunctionForm)l_main.startFunction("RPT.CaccCashPosition", true)).view;
+			UIViewReport l_view = (UIViewReport)open(l_main, "RPT.CaccCashPosition");
 			DataRow l_criteria = criteria(l_view);
 			DateTime l_today = DateTime.Today;
 			Assert.Equal(l_today.AddDays(1 - l_today.Day), l_criteria["a_from_date"]);
@@ -141,8 +149,8 @@ namespace tests
 			Assert.StartsWith("Cash Position\nFrom Date: ", l_page);
 			Assert.Contains("\nCurrency: \n\naccount_no  ccy  opening_balance  movement  closing_balance\nA1001  HKD  100000  -2500.5  97499.5\nA1002  HKD  20000  -7000  13000\nA1001  USD  5000  1200  6200", l_page);
 
-			string l_pdf = Path.Combine(dir, "cash.pdf");
-			string l_csv = Path.Combine(dir, "cash.csv");
+			string l_pdf = dialogFile("cash.pdf");
+			string l_csv = dialogFile("cash.csv");
 			answering(l_pdf, 4, null, () => clickTool(l_preview, ClientInfo.msg("Btn.Save")));
 			answering(l_csv, 7, null, () => clickTool(l_preview, ClientInfo.msg("Btn.Save")));
 			l_main.Dispose();
@@ -156,10 +164,10 @@ namespace tests
 		public void excelExportWritesTheReportForTheCutOffTimeUnderItsTitleSortAndCriteria()
 		{
 			UIMainForm l_main = mainForm("ADMIN", "admin123");
-			UIViewReport l_view = (UIViewReport)((UIFunctionForm)l_main.startFunction("RPT.CaccStockPosition", true)).view;
+			UIViewReport l_view = (UIViewReport)open(l_main, "RPT.CaccStockPosition");
 			Assert.IsType<UIViewReportExcelExport>(l_view);
 			criteria(l_view)["a_cut_off_time"] = "12:00:00";
-			string l_xls = Path.Combine(dir, "stock.xls");
+			string l_xls = dialogFile("stock.xls");
 
 			answering(l_xls, 0, null, () => find<Button>(l_view, "btnExcelExport").PerformClick());
 			l_main.Dispose();
@@ -182,7 +190,7 @@ namespace tests
 		public void criteriaRefuseAnEmptyMandatoryValueAndABadTimeButLetAnOptionalOneBeEmpty()
 		{
 			UIMainForm l_main = mainForm("ADMIN", "admin123");
-			UIViewReport l_view = (UIViewReport)((UIFunctionForm)l_main.startFunction("RPT.CaccStockPosition", true)).view;
+			UIViewReport l_view = (UIViewReport)open(l_main, "RPT.CaccStockPosition");
 			DataRow l_criteria = criteria(l_view);
 			DataTable l_table = l_criteria.Table;
 
@@ -241,14 +249,13 @@ namespace tests
 		public void savedReportViewerOpensAReportFileFromTheSavedReportFolder()
 		{
 			UIMainForm l_main = mainForm("ADMIN", "admin123");
-			UIViewReport l_report = (UIViewReport)((UIFunctionForm)l_main.startFunction("RPT.CaccCashPosition", true)).view;
-			AppInfo.DirectorySavedReport = Path.Combine(dir, "saved");
-			Directory.CreateDirectory(AppInfo.DirectorySavedReport);
-			string l_file = Path.Combine(AppInfo.DirectorySavedReport, "cash.rpt");
+			UIViewReport l_report = (UIViewReport)open(l_main, "RPT.CaccCashPosition");
+			AppInfo.DirectorySavedReport = Path.GetTempPath();
+			string l_file = dialogFile("cash.rpt");
 			UIViewReportPreview.exportReport(UIViewReport.createReportParam("RPT.CaccCashPosition", criteria(l_report).Table), l_file, "rpt");
-			UIViewReportViewer l_view = (UIViewReportViewer)((UIFunctionForm)l_main.startFunction("RPT.ReportViewer", true)).view;
+			UIViewReportViewer l_view = (UIViewReportViewer)open(l_main, "RPT.ReportViewer");
 
-			answering("cash.rpt", 0, null, () => find<Button>(l_view, "btnBrowse").PerformClick());
+			answering(Path.GetFileName(l_file), 0, null, () => find<Button>(l_view, "btnBrowse").PerformClick());
 			Assert.Equal(l_file, find<TextBox>(l_view, "txtFile").Text);
 			find<Button>(l_view, "btnReport").PerformClick();
 			string l_page = pageText(preview(l_main));
@@ -308,29 +315,17 @@ namespace tests
 			Assert.Equal("Currency", l_sort);
 		}
 
-		static int freePort()
-		{
-			TcpListener l_listener = new TcpListener(IPAddress.Loopback, 0);
-			l_listener.Start();
-			int l_port = ((IPEndPoint)l_listener.LocalEndpoint).Port;
-			l_listener.Stop();
-			return l_port;
-		}
-
 		[Fact]
 		public void jobRunnerExportsEachItemForTheDateMailsTheExportAndWritesItsLog()
 		{
 			UIMainForm l_main = mainForm("ADMIN", "admin123");
-			// the SMTP feature points at a stand-in SMTP listener that spools into this test's folder
-			standin.Config.spoolDir = dir;
-			int l_port = freePort();
-			standin.SmtpListener l_smtp = new standin.SmtpListener(l_port);
+			// the SMTP feature points at the stand-in's SMTP listener
 			DataTable l_feature = new DataTable("system_feature");
 			l_feature.Columns.Add("feature_key");
 			l_feature.Columns.Add("feature_value");
 			l_feature.Rows.Add("SMTP", "");
 			l_feature.AcceptChanges();
-			l_feature.Rows[0]["feature_value"] = "127.0.0.1:" + l_port;
+			l_feature.Rows[0]["feature_value"] = "127.0.0.1:" + fixture.smtpPort;
 			DataTable l_items = new DataTable("report_jobs_item");
 			foreach (string l_col in new string[] { "job_item_code", "job_code", "func_code", "print_report", "export_report", "export_file_format", "report_param" })
 				l_items.Columns.Add(l_col);
@@ -342,7 +337,7 @@ namespace tests
 			ClientInfo.CurrentDBEngine.executeTransaction(l_tran);
 			ClientInfo.resetSystemFeature();
 
-			UIViewReportJobRunner l_view = (UIViewReportJobRunner)((UIFunctionForm)l_main.startFunction("SYS.ReportJob", true)).view;
+			UIViewReportJobRunner l_view = (UIViewReportJobRunner)open(l_main, "SYS.ReportJob");
 			string l_out = Path.Combine(dir, "jobs");
 			DateTime l_date = DateTime.Today.AddDays(-1);
 			find<TextBox>(l_view, "txtDir").Text = l_out;
@@ -350,7 +345,6 @@ namespace tests
 			find<ComboBox>(l_view, "comboJob").SelectedValue = "DAILY";
 			answering(null, 0, null, () => find<Button>(l_view, "btnReport").PerformClick());
 			l_main.Dispose();
-			l_smtp.stop();
 
 			string l_day = Path.Combine(l_out, l_date.ToString("yyyyMMdd"));
 			string l_name = ClientInfo.msg("Func.RPT.CaccCashPosition").Replace(' ', '_');
@@ -360,9 +354,9 @@ namespace tests
 			Assert.Contains("\r\nA1001  USD  ", l_txt);
 			Assert.Contains("  5000\r\n", l_txt);
 			Assert.DoesNotContain("HKD  ", l_txt);
-			string[] l_mails = Directory.GetFiles(Path.Combine(dir, "mail"));
-			Assert.Single(l_mails);
-			string l_mail = File.ReadAllText(l_mails[0]);
+			string l_mail = null;
+			foreach (string l_file in Directory.GetFiles(Path.Combine(fixture.dir, "spool/mail")))
+				if (File.ReadAllText(l_file).Contains("Subject: Job CASH_PDF")) l_mail = File.ReadAllText(l_file);
 			Assert.Contains("To: ops@localhost", l_mail);
 			Assert.Contains("filename=" + l_name + "_CASH_PDF_", l_mail);
 			string l_log = File.ReadAllText(Directory.GetFiles(l_day, "ReportJob_*.log")[0]);
