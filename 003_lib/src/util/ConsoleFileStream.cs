@@ -17,6 +17,8 @@ namespace lib.util {
 			: base (a_file, a_mode) {
 			// Standard output is opened once per instance and kept for all later writes.
 			stdoutStream = System.Console.OpenStandardOutput();
+			// finalizers still write at exit: standard output must not be finalized before them
+			GC.SuppressFinalize(stdoutStream);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

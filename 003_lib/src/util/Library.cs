@@ -90,11 +90,12 @@ namespace lib.util
 					try { File.Delete(l_file); } catch (IOException) { }
 			string l_path = Path.Combine(a_dir, a_prefix + DateTime.Today.ToString("yyyyMMdd") + ".log");
 			standardOut = Console.Out;
-			consoleWriter = new StreamWriter(new ConsoleFileStream(l_path, FileMode.Append));
+			ConsoleFileStream l_stream = new ConsoleFileStream(l_path, FileMode.Append);
+			// finalizers still log at exit: the log file must not be finalized before them
+			GC.SuppressFinalize(l_stream);
+			consoleWriter = new StreamWriter(l_stream);
 			consoleWriter.AutoFlush = true;
 			Console.SetOut(consoleWriter);
-			// the log file is finalized at exit while finalizers still log: give the console back first
-			AppDomain.CurrentDomain.ProcessExit += delegate { closeConsoleWriter(); };
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
