@@ -3,10 +3,14 @@
  * statics: AppInfo, ClientInfo, ObjectRepository, Application.OpenForms), and the "WinForms" collection
  * shares a watchdog that closes a modal dialog no test step answers, so a stray box fails a test
  * instead of hanging the run.
+ * Mono's file dialog starts in the folder it last used (kept in ~/.mono/mwf_config) and hangs on Save
+ * when that folder is gone, e.g. a test folder of an earlier run: such a folder is forgotten first.
  */
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Windows.Forms;
+using System.Xml;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -26,6 +30,18 @@ namespace tests
 
 		public DialogWatchdog()
 		{
+			string l_config = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".mono/mwf_config");
+			if (File.Exists(l_config))
+			{
+				XmlDocument l_doc = new XmlDocument();
+				l_doc.Load(l_config);
+				XmlNode l_last = l_doc.SelectSingleNode("//FileDialog/value[@name='LastFolder']");
+				if (l_last != null && !Directory.Exists(l_last.InnerText))
+				{
+					l_last.ParentNode.RemoveChild(l_last);
+					l_doc.Save(l_config);
+				}
+			}
 			timer = new System.Threading.Timer(check, null, 5000, 5000);
 		}
 
