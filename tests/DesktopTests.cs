@@ -302,10 +302,9 @@ namespace tests
 			l_view.run(false);
 			find<UITextBox>(l_view, "uiTextBox1").Text = "Staff meeting";
 			find<UITextBox>(l_view, "uiTextBox2").Text = "At three.";
-			// after New the box shows unticked under Mono while to_all is Y: ticked and unticked as a user does
-			// after New the box shows unticked under Mono while to_all is Y: ticked and unticked as a user does, which
-			// enables the add buttons and (through the box's binding when it loses the focus) stores N
-			find<UICheckBox>(l_view, "checkAllUsers").Checked = true;
+			// after New the box shows the new row's "all" (to_all Y); unticked as a user does, which enables the add
+			// buttons and (through the box's binding when it loses the focus) stores N
+			Assert.True(find<UICheckBox>(l_view, "checkAllUsers").Checked);
 			find<UICheckBox>(l_view, "checkAllUsers").Checked = false;
 			l_view.ValidateChildren();
 			l_view.data.Tables["today_news"].Rows[0]["to_all"] = "N";

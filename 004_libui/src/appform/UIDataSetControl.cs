@@ -785,6 +785,13 @@ namespace lib.ui.appform {
             }
 
             endCurrentEdit(a_dataset);
+
+            //Mono's CurrencyManager, unlike .NET's, does not push a changed field of the current row to the bound controls: show the values set above
+            if (this.containerControl != null) {
+                foreach (DataTable table in a_dataset.Tables) {
+                    ((CurrencyManager)this.containerControl.BindingContext[table]).Refresh();
+                }
+            }
         }
         #endregion
 
