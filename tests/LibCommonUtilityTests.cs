@@ -6,7 +6,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.CodeDom.Compiler;
 using System.Data;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -21,6 +23,7 @@ using lib.remote;
 using lib.service;
 using lib.streaming;
 using lib.util;
+using Microsoft.CSharp;
 using Xunit;
 
 namespace tests
@@ -362,6 +365,45 @@ namespace tests
 			finally
 			{
 				File.Delete(l_file);
+			}
+		}
+
+		// logout hands the console back (Library.closeConsoleWriter) while objects whose finalizers log are still
+		// alive, as the client's browser views are: the program must still exit cleanly when they run at exit (issue 17)
+		[Fact]
+		public void A_program_whose_finalizers_log_after_closeConsoleWriter_exits_with_code_0()
+		{
+			string l_dir = Path.Combine(Path.GetTempPath(), "exit" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(l_dir);
+			try
+			{
+				string l_lib = Path.Combine(l_dir, "lib.common.dll");
+				File.Copy(typeof(Library).Assembly.Location, l_lib);
+				CompilerParameters l_param = new CompilerParameters(new string[] { l_lib, "System.dll" }, Path.Combine(l_dir, "exit.exe"));
+				l_param.GenerateExecutable = true;
+				CompilerResults l_result = new CSharpCodeProvider().CompileAssemblyFromSource(l_param,
+					"class Logs { ~Logs() { lib.util.Library.debugOut(this, \"finalized\"); } }\n" +
+					"class Program { static object[] kept = new object[200]; static void Main(string[] a) {" +
+					" lib.util.Library.logConsole(a[0], \"t.\", 7); for (int i = 0; i < 200; i++) kept[i] = new Logs();" +
+					" lib.util.Library.closeConsoleWriter(); } }");
+				Assert.Empty(l_result.Errors);
+				ProcessStartInfo l_start = new ProcessStartInfo("mono", "exit.exe " + l_dir);
+				l_start.WorkingDirectory = l_dir;
+				l_start.UseShellExecute = false;
+				l_start.RedirectStandardOutput = true;
+				l_start.RedirectStandardError = true;
+				using (Process l_process = Process.Start(l_start))
+				{
+					var l_err = l_process.StandardError.ReadToEndAsync();
+					string l_out = l_process.StandardOutput.ReadToEnd();
+					l_process.WaitForExit();
+					Assert.DoesNotContain("FATAL", l_out + l_err.Result);
+					Assert.Equal(0, l_process.ExitCode);
+				}
+			}
+			finally
+			{
+				Directory.Delete(l_dir, true);
 			}
 		}
 

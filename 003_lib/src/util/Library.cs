@@ -28,7 +28,6 @@ namespace lib.util
 	{
 		#region logging
 		private static StreamWriter consoleWriter;
-		private static TextWriter standardOut;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static string formatMessage(object a_msg, object[] a_param)
@@ -89,7 +88,6 @@ namespace lib.util
 				if (File.GetLastWriteTime(l_file) < DateTime.Today.AddDays(-a_days))
 					try { File.Delete(l_file); } catch (IOException) { }
 			string l_path = Path.Combine(a_dir, a_prefix + DateTime.Today.ToString("yyyyMMdd") + ".log");
-			standardOut = Console.Out;
 			ConsoleFileStream l_stream = new ConsoleFileStream(l_path, FileMode.Append);
 			// finalizers still log at exit: the log file must not be finalized before them
 			GC.SuppressFinalize(l_stream);
@@ -102,7 +100,12 @@ namespace lib.util
 		public static void closeConsoleWriter()
 		{
 			if (consoleWriter == null) return;
-			Console.SetOut(standardOut);
+			// finalizers still log at exit: the console goes back to a standard output that is not finalized before them
+			Stream l_stdout = Console.OpenStandardOutput();
+			GC.SuppressFinalize(l_stdout);
+			StreamWriter l_writer = new StreamWriter(l_stdout);
+			l_writer.AutoFlush = true;
+			Console.SetOut(l_writer);
 			consoleWriter.Close();
 			consoleWriter = null;
 		}
