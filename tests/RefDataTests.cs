@@ -190,6 +190,28 @@ namespace tests
 			Assert.True(l_form.IsDisposed);
 		}
 
+		// the save key pressed while a box still holds its edit (the value reaches the record only when the
+		// box is validated), after two boxes were ticked: every value is saved (issue 21)
+		[Fact]
+		public void saveKeyStoresTheEditOfTheFocusedBoxAndEveryTickedBox()
+		{
+			UIViewSystemSetting l_view = show(new UIViewSystemSetting());
+			find<UICheckBox>(l_view, "cbTodayNews").Focus();
+			find<UICheckBox>(l_view, "cbTodayNews").Checked = true;
+			find<UICheckBox>(l_view, "cbLoadDesktop").Focus();
+			find<UICheckBox>(l_view, "cbLoadDesktop").Checked = true;
+			find<TextBox>(l_view, "txtCompanyName").Focus();
+			find<TextBox>(l_view, "txtCompanyName").Text = "Saved By Key Ltd";
+			Keys l_save = (Keys)new KeysConverter().ConvertFromInvariantString(ClientInfo.systemSetting()["save_key_code"].ToString());
+			withDialogs(answerOk, delegate { l_view.processFormKeyDown(l_view, new KeyEventArgs(l_save)); });
+			l_view.exitForm();
+
+			DataRow l_saved = ClientInfo.CurrentDBEngine.retrieveControlDataSet("SYS_SETTING", new ParameterRow()).Tables["system_setting"].Rows[0];
+			Assert.Equal("Saved By Key Ltd", l_saved["company_name"]);
+			Assert.Equal("Y", l_saved["display_today_news"]);
+			Assert.Equal("Y", l_saved["load_setting_on_login"]);
+		}
+
 		[Fact]
 		public void systemFeatureValueTakesEffectAtTheNextLogin()
 		{

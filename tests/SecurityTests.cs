@@ -5,8 +5,10 @@
  */
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using lib.data;
 using lib.info;
@@ -133,6 +135,27 @@ namespace tests
 			UIForm l_form = UIForm.createForm(a_view);
 			l_form.Show();
 			return l_form;
+		}
+
+		// a box ticked (on its tab page, chosen first) or typed into, then left, which validates it and so
+		// writes its value into the record
+		static void tick(Control a_root, string a_box)
+		{
+			TabPage l_page = find<UICheckBox>(a_root, a_box).Parent as TabPage;
+			if (l_page != null) ((TabControl)l_page.Parent).SelectedTab = l_page;
+			find<UICheckBox>(a_root, a_box).Checked = true;
+			leave(find<Control>(a_root, a_box));
+		}
+
+		static void typeIn(Control a_root, string a_box, string a_text)
+		{
+			find<Control>(a_root, a_box).Text = a_text;
+			leave(find<Control>(a_root, a_box));
+		}
+
+		static void leave(Control a_box)
+		{
+			typeof(Control).GetMethod("OnValidating", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(a_box, new object[] { new CancelEventArgs() });
 		}
 
 		static void check(UITreeView a_tree, string a_func_code)
@@ -367,6 +390,64 @@ namespace tests
 			Exception l_error = Assert.ThrowsAny<Exception>(() => security.setPassword("DEFAULT", "T17", "policy1234567"));
 			Assert.Contains("Error.PasswordPolicyMaxLength", l_error.ToString());
 			security.setPassword("DEFAULT", "T17", "policy345");
+		}
+
+		// the ticks of Users, User Groups and Password Policy are stored as the Y the server and the screens read (issue 18)
+		[Fact]
+		public void ticksOfUsersGroupsAndPolicyAreStoredAsYAndTakeEffect()
+		{
+			newUser("T19", "member19", false);
+			SetFeature("CheckPasswordAlphanumeric", "Y");
+			List<Form> l_forms = new List<Form>();
+			try
+			{
+				fixture.login("ADMIN", "admin123");
+				UserView l_user = new UserView();
+				l_forms.Add(show(l_user));
+				l_user.run("New");
+				typeIn(l_user, "txtCode", "T19A");
+				typeIn(l_user, "txtName", "All functions");
+				tick(l_user, "cbAllFunc");
+				tick(l_user, "cbDisableReportSave");
+				typeIn(l_user, "txtNewPwd", "allfunc1");
+				typeIn(l_user, "txtRetypePwd", "allfunc1");
+				answering(DialogResult.OK, () => l_user.run("Save"));
+				ParameterRow l_key = new ParameterRow();
+				l_key.addParameter("user_code", "T19A");
+				Assert.Equal("Y", ClientInfo.CurrentDBEngine.retrieveControlDataSet("USER", l_key).Tables["users"].Rows[0]["disable_report_save"]);
+
+				UserGroupView l_group = new UserGroupView();
+				l_forms.Add(show(l_group));
+				l_group.clear();
+				typeIn(l_group, "txtCode", "G19");
+				typeIn(l_group, "txtName", "Group 19");
+				DataRow l_member = l_group.data.Tables["usergroup_member"].NewRow();
+				l_member["user_code"] = "T19";
+				l_group.data.Tables["usergroup_member"].Rows.Add(l_member);
+				tick(l_group, "cbAllFunc");
+				answering(DialogResult.OK, () => l_group.save());
+
+				PolicyView l_policy = new PolicyView();
+				answering(DialogResult.OK, () => l_forms.Add(show(l_policy)));
+				tick(l_policy, "cbChangePwd");
+				tick(l_policy, "cbCheckPasswordAlphanumeric");
+				answering(DialogResult.OK, () => l_policy.save());
+				Assert.Equal("Y", l_policy.data.Tables["password_policy"].Rows[0]["change_pwd_on_next_login"]);
+
+				fixture.login("T19A", "allfunc1");
+				Assert.NotEmpty(security.getUserAccessFunction("eng").Select("func_code = 'SEC.ForceLogout'"));
+				ClientInfo._disableReportPrint = null;
+				Assert.Equal("Y", ClientInfo.DisableReportSave);
+				fixture.login("T19", "member19");
+				Assert.NotEmpty(security.getUserAccessFunction("eng").Select("func_code = 'SEC.ForceLogout'"));
+				Exception l_error = Assert.ThrowsAny<Exception>(() => security.setPassword("DEFAULT", "T19", "member-19"));
+				Assert.Contains("Error.PasswordPolicyAlphanumeric", l_error.ToString());
+			}
+			finally
+			{
+				l_forms.ForEach(f => f.Dispose());
+				SetFeature("CheckPasswordAlphanumeric", "N");
+			}
 		}
 
 		[Fact]

@@ -246,7 +246,7 @@ namespace lib.ui.appform
 			// 
 			this.cbChangePwd.bindingDataMember = "change_pwd_on_next_login";
 			this.cbChangePwd.bindingDataSource = this.tablePolicy;
-			this.cbChangePwd.dataType = lib.info.DataType.BOOL;
+			this.cbChangePwd.dataType = lib.info.DataType.STRING;
 			this.cbChangePwd.Location = new System.Drawing.Point(160, 155);
 			this.cbChangePwd.Name = "cbChangePwd";
 			this.cbChangePwd.Size = new System.Drawing.Size(146, 16);
@@ -278,7 +278,7 @@ namespace lib.ui.appform
 			// 
 			this.cbChangePwdOnAlert.bindingDataMember = "change_pwd_on_alert";
 			this.cbChangePwdOnAlert.bindingDataSource = this.tablePolicy;
-			this.cbChangePwdOnAlert.dataType = lib.info.DataType.BOOL;
+			this.cbChangePwdOnAlert.dataType = lib.info.DataType.STRING;
 			this.cbChangePwdOnAlert.Location = new System.Drawing.Point(160, 177);
 			this.cbChangePwdOnAlert.Name = "cbChangePwdOnAlert";
 			this.cbChangePwdOnAlert.Size = new System.Drawing.Size(234, 16);
@@ -328,7 +328,7 @@ namespace lib.ui.appform
 			this.cbCheckPasswordAlphanumeric.bindingDataSource = this.tablePolicy;
 			this.cbCheckPasswordAlphanumeric.Checked = true;
 			this.cbCheckPasswordAlphanumeric.CheckState = System.Windows.Forms.CheckState.Checked;
-			this.cbCheckPasswordAlphanumeric.dataType = lib.info.DataType.BOOL;
+			this.cbCheckPasswordAlphanumeric.dataType = lib.info.DataType.STRING;
 			this.cbCheckPasswordAlphanumeric.Location = new System.Drawing.Point(160, 199);
 			this.cbCheckPasswordAlphanumeric.Name = "cbCheckPasswordAlphanumeric";
 			this.cbCheckPasswordAlphanumeric.Size = new System.Drawing.Size(252, 16);

@@ -299,7 +299,7 @@ namespace lib.ui.appform
 			// 
 			this.cbAllFunc.bindingDataMember = "access_all";
 			this.cbAllFunc.bindingDataSource = this.tableUsers;
-			this.cbAllFunc.dataType = lib.info.DataType.BOOLEAN;
+			this.cbAllFunc.dataType = lib.info.DataType.STRING;
 			this.cbAllFunc.Location = new System.Drawing.Point(8, 4);
 			this.cbAllFunc.Name = "cbAllFunc";
 			this.cbAllFunc.Size = new System.Drawing.Size(102, 17);
@@ -593,7 +593,7 @@ namespace lib.ui.appform
 			// 
 			this.cbDisableReportPrint.bindingDataMember = "disable_report_print";
 			this.cbDisableReportPrint.bindingDataSource = this.tableUsers;
-			this.cbDisableReportPrint.dataType = lib.info.DataType.BOOLEAN;
+			this.cbDisableReportPrint.dataType = lib.info.DataType.STRING;
 			this.cbDisableReportPrint.Location = new System.Drawing.Point(308, 121);
 			this.cbDisableReportPrint.Name = "cbDisableReportPrint";
 			this.cbDisableReportPrint.Size = new System.Drawing.Size(179, 17);
@@ -604,7 +604,7 @@ namespace lib.ui.appform
 			// 
 			this.cbDisableReportSave.bindingDataMember = "disable_report_save";
 			this.cbDisableReportSave.bindingDataSource = this.tableUsers;
-			this.cbDisableReportSave.dataType = lib.info.DataType.BOOLEAN;
+			this.cbDisableReportSave.dataType = lib.info.DataType.STRING;
 			this.cbDisableReportSave.Location = new System.Drawing.Point(92, 121);
 			this.cbDisableReportSave.Name = "cbDisableReportSave";
 			this.cbDisableReportSave.Size = new System.Drawing.Size(183, 17);

@@ -270,7 +270,7 @@ namespace lib.ui.appform
 			// 
 			this.cbAllFunc.bindingDataMember = "access_all";
 			this.cbAllFunc.bindingDataSource = this.tableUserGroup;
-			this.cbAllFunc.dataType = lib.info.DataType.BOOLEAN;
+			this.cbAllFunc.dataType = lib.info.DataType.STRING;
 			this.cbAllFunc.Location = new System.Drawing.Point(12, 4);
 			this.cbAllFunc.Name = "cbAllFunc";
 			this.cbAllFunc.Size = new System.Drawing.Size(98, 16);
@@ -338,7 +338,7 @@ namespace lib.ui.appform
             // 
             this.cbWebGroup.bindingDataMember = "web_user_group";
             this.cbWebGroup.bindingDataSource = this.tableUserGroup;
-            this.cbWebGroup.dataType = lib.info.DataType.BOOLEAN;
+            this.cbWebGroup.dataType = lib.info.DataType.STRING;
             this.cbWebGroup.Location = new System.Drawing.Point(120, 60);
             this.cbWebGroup.Name = "cbWebGroup";
             this.cbWebGroup.Size = new System.Drawing.Size(193, 16);
@@ -349,7 +349,7 @@ namespace lib.ui.appform
             // 
             this.uiCheckBox1.bindingDataMember = "default_web_user_group";
             this.uiCheckBox1.bindingDataSource = this.tableUserGroup;
-            this.uiCheckBox1.dataType = lib.info.DataType.BOOLEAN;
+            this.uiCheckBox1.dataType = lib.info.DataType.STRING;
             this.uiCheckBox1.Location = new System.Drawing.Point(339, 60);
             this.uiCheckBox1.Name = "uiCheckBox1";
             this.uiCheckBox1.Size = new System.Drawing.Size(227, 16);

@@ -371,7 +371,9 @@ namespace lib.ui.form
             if (c != null)
             {
                 dummyView.Visible = true;
-                bool r = dummyView.Focus();
+                // activated, not focused: Mono's Focus of a container control such as the dummy view skips the validation of c
+                this.ActiveControl = dummyView;
+                bool r = this.ActiveControl == dummyView;
                 c.Focus();
                 dummyView.Visible = false;
                 return r;
