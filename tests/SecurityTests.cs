@@ -450,6 +450,19 @@ namespace tests
 			}
 		}
 
+		// a user saved without its code is refused, and nothing is written, as a database that keeps its keys does (issue 19)
+		[Fact]
+		public void userSavedWithoutItsCodeIsRefusedAndNothingIsWritten()
+		{
+			fixture.login("ADMIN", "admin123");
+			UserView l_view = new UserView();
+			UIForm.createForm(l_view);
+			l_view.run("New");
+			l_view.data.Tables["users"].Rows[0]["name"] = "No code";
+			Assert.Contains("user_code", Assert.ThrowsAny<Exception>(() => l_view.run("Save")).Message);
+			Assert.Empty(ClientInfo.CurrentDBEngine.retrieveLookupTable("USER", new ParameterRow(), new SqlParameterRow()).Select("user_code is null or name = 'No code'"));
+		}
+
 		[Fact]
 		public void forceLogoutEndsTheChosenSessionAndTheServerRefusesItsNextCall()
 		{

@@ -5,22 +5,22 @@
 -- rows without error). UIViewInterfaceFile.PNSUpload and UIViewUploadPreview.ProcessFile use them by name.
 
 create table upload_setting (
-  seq int primary key, upload_key varchar(20), upload_name varchar(100), upload_type varchar(10),
+  seq int not null primary key, upload_key varchar(20), upload_name varchar(100), upload_type varchar(10),
   upload_files varchar(4000), filename_mask varchar(100), upload_program varchar(50), upload_program_param varchar(200),
   upload_time datetime, process_time datetime);
 create table download_setting (
-  seq int primary key, download_key varchar(20), download_name varchar(100), download_type varchar(10),
+  seq int not null primary key, download_key varchar(20), download_name varchar(100), download_type varchar(10),
   download_files varchar(4000), download_program varchar(50), download_time datetime);
 create table download_param (
-  seq int, param_key varchar(50), name varchar(100), param_value varchar(200), primary key (seq, param_key));
+  seq int not null, param_key varchar(50) not null, name varchar(100), param_value varchar(200), primary key (seq, param_key));
 create table interface_log (
   log_id integer primary key autoincrement, sys_updtime datetime, sys_user varchar(20), remark varchar(500), success_cnt int);
 
 create table trade (
-  trade_no varchar(20) primary key, trade_date datetime, account_no varchar(20), stock_code varchar(20),
+  trade_no varchar(20) not null primary key, trade_date datetime, account_no varchar(20), stock_code varchar(20),
   quantity decimal, price decimal, export_time datetime);
 create table cash_move (
-  move_no varchar(20) primary key, trade_date datetime, account_no varchar(20), ccy varchar(3), amount decimal,
+  move_no varchar(20) not null primary key, trade_date datetime, account_no varchar(20), ccy varchar(3), amount decimal,
   export_time datetime);
 
 create table upload_trade (
