@@ -271,11 +271,13 @@ namespace tests
 			DataTable l_dest = new DataTable("ccy");
 			l_dest.Columns.Add("ccy");
 			l_dest.Columns.Add("name");
-			l_dest.Rows.Add("HKD", "Hong Kong Dollar");
+			// the row already present is the lookup's first (issue 20)
+			string l_first = ClientInfo.lookupTable("CCY", null, null).Rows[0]["ccy"].ToString();
+			l_dest.Rows.Add(l_first, "");
 			DataRow[] l_added = null;
 			withDialogs(pickAll, delegate { l_added = UIViewLookup.selectDataRow(null, "CCY", null, l_dest, "ccy", "ccy,name"); });
 			Assert.Equal(l_count - 1, l_added.Length);
-			Assert.Single(l_dest.Select("ccy = 'HKD'"));
+			Assert.Single(l_dest.Select("ccy = '" + l_first + "'"));
 			Assert.Equal(l_count, l_dest.Rows.Count);
 		}
 	}

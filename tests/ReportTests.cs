@@ -186,6 +186,31 @@ namespace tests
 			Assert.Equal(new string[] { "A1001 0005 2000", "A1002 0005 1000", "A1001 0700 300" }, l_rows);
 		}
 
+		// a_text typed into the a_line-th value of the criteria card, which is then left
+		static void typeInCard(UIViewReport a_view, int a_line, string a_text)
+		{
+			DataGridView l_card = null;
+			foreach (Control l_control in find<UIGrid>(a_view, "gridParam").Controls)
+				if (l_control is DataGridView) l_card = (DataGridView)l_control;
+			l_card.CurrentCell = l_card.Rows[a_line].Cells[1];
+			l_card.BeginEdit(true);
+			l_card.EditingControl.Text = a_text;
+			l_card.EndEdit();
+		}
+
+		// a code typed into a lookup criterion is taken as the one picked with "..." is; an unknown one is refused (issue 20)
+		[Fact]
+		public void codeTypedIntoALookupCriterionIsTakenAndAnUnknownOneRefused()
+		{
+			UIMainForm l_main = mainForm("ADMIN", "admin123");
+			UIViewReport l_view = (UIViewReport)open(l_main, "RPT.CaccCashPosition");
+			typeInCard(l_view, 2, "USD");
+			Assert.Equal("USD", criteria(l_view)["a_ccy"]);
+			answering(null, 0, null, () => typeInCard(l_view, 2, "XYZ"));
+			Assert.Equal("USD", criteria(l_view)["a_ccy"]);
+			l_main.Dispose();
+		}
+
 		[Fact]
 		public void criteriaRefuseAnEmptyMandatoryValueAndABadTimeButLetAnOptionalOneBeEmpty()
 		{
@@ -198,7 +223,8 @@ namespace tests
 			Assert.Contains("Error.InvalidValue", Assert.ThrowsAny<Exception>(() => UIViewReport.createReportParam("RPT.CaccStockPosition", l_table)).ToString());
 			l_criteria["a_cut_off_time"] = "17:30:00";
 			ReportParam l_param = UIViewReport.createReportParam("RPT.CaccStockPosition", l_table);
-			l_criteria["a_date"] = DBNull.Value;
+			// the date emptied in the criteria card as a user does: typed away and left (issue 20)
+			typeInCard(l_view, 0, "");
 			Exception l_error = Assert.ThrowsAny<Exception>(() => UIViewReport.createReportParam("RPT.CaccStockPosition", l_table));
 			l_main.Dispose();
 

@@ -1032,11 +1032,13 @@ namespace Janus.Windows.GridEX
 				GridEXColumn c = column(e.RowIndex, e.ColumnIndex);
 				if (c == null || busy || !dgv.IsCurrentCellInEditMode) return;
 				DataGridViewCell cell = dgv.Rows[e.RowIndex].Cells[e.ColumnIndex];
-				if (!dgv.IsCurrentCellDirty && !changeRaised && object.Equals(e.FormattedValue, cell.FormattedValue)) return;
+				// Mono hands over the text already converted to the cell's type (an emptied date as DateTime.MinValue)
+				object typed = dgv.EditingControl is TextBox ? dgv.EditingControl.Text : e.FormattedValue;
+				if (!dgv.IsCurrentCellDirty && !changeRaised && object.Equals(typed, cell.FormattedValue)) return;
 				DataRowView v = rowView(e.RowIndex);
 				object initial = v != null && v.Row.Table.Columns.Contains(c.DataMember) ? v[c.DataMember] : cell.Value;
 				object value;
-				if (!parse(c, e.FormattedValue, grid.dataType(c), out value))
+				if (!parse(c, typed, grid.dataType(c), out value))
 				{
 					e.Cancel = true;
 					return;
