@@ -8,6 +8,9 @@ ROOT=$(pwd)
 BIN=$ROOT/001_obmeno/bin/Debug
 [ -f "$BIN/obmeno.exe" ] || dotnet build "$ROOT/001_obmeno/obmeno.csproj"
 
+# the printer's stand-in (a CUPS PDF printer) when no printer is installed and this user may set one up
+[ "$(id -u)" -ne 0 ] || sh "$ROOT/stubs/printer/setup.sh"
+
 LOG=$(mktemp /tmp/standin-server.XXXXXX.log)
 sh "$ROOT/stubs/server/run.sh" >"$LOG" 2>&1 &
 SERVER=$!

@@ -235,6 +235,32 @@ namespace tests
 			Assert.Equal("Stock", l_param.reportSortName);
 		}
 
+		// the preview's Print, its dialog answered OK, on the CUPS PDF printer that stands in for the printer (stubs/printer,
+		// set up by .ci/run): the printed report lands as a PDF file in ~/PDF (issue 22)
+		[Fact]
+		public void previewPrintsTheReportOnThePrinter()
+		{
+			string l_out = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "PDF");
+			DateTime l_start = DateTime.Now.AddSeconds(-1);
+			UIMainForm l_main = mainForm("ADMIN", "admin123");
+			UIViewReport l_view = (UIViewReport)open(l_main, "RPT.CaccCashPosition");
+			find<Button>(l_view, "btnReport").PerformClick();
+			UIViewReportPreview l_preview = preview(l_main);
+			answering(null, 0, a_form => ((Button)a_form.AcceptButton).PerformClick(), () => clickTool(l_preview, ClientInfo.msg("Btn.Print")));
+			l_main.Dispose();
+
+			string l_pdf = null;
+			for (int i = 0; i < 300 && l_pdf == null; i++)
+			{
+				if (Directory.Exists(l_out))
+					foreach (string l_file in Directory.GetFiles(l_out, "*.pdf"))
+						if (File.GetLastWriteTime(l_file) >= l_start && new FileInfo(l_file).Length > 0) l_pdf = l_file;
+				System.Threading.Thread.Sleep(100);
+			}
+			Assert.NotNull(l_pdf);
+			Assert.StartsWith("%PDF", File.ReadAllText(l_pdf).Substring(0, 4));
+		}
+
 		[Fact]
 		public void previewHidesPrintAndSaveForAUserDeniedThem()
 		{
