@@ -212,12 +212,24 @@ namespace tests
 			l_clean.uploadSystemId = "TEST";
 			l_clean.uploadFromDataTable(l_table, null);
 			string l_before = exported(Path.Combine(dir, "before.csv"), "trade_export");
+			int l_logged_by_previews = testLogRows();
 			l_clean.processUpload(null);
 
 			Assert.False(l_enabled_with_error);
 			Assert.True(find<Button>(l_clean, "btnUpload").Enabled);
 			Assert.DoesNotContain("T9201", l_before);
 			Assert.Contains("T9201," + today.ToString("yyyy-MM-dd") + ",A011,0001,1000,80", exported(Path.Combine(dir, "after.csv"), "trade_export"));
+			// the previews only check: the one process alone writes its log row (issue 23)
+			Assert.Equal(0, l_logged_by_previews);
+			Assert.Equal(1, testLogRows());
+		}
+
+		// today's interface log rows of the TEST system
+		static int testLogRows()
+		{
+			ParameterRow l_param = new ParameterRow();
+			l_param.addParameter("today", DateTime.Today);
+			return ClientInfo.CurrentDBEngine.retrieveTable("UIViewInterfaceFile.GetLog", l_param).Select("remark like 'TEST %'").Length;
 		}
 	}
 }

@@ -87,6 +87,12 @@ namespace tests
 			Assert.Equal("No more than 2 windows of this function can be open.", ClientInfo.msg("Error.ExceedMaxWindow", "2"));
 			Assert.Equal("Login", Library.msg("big5", "Btn.Login"));
 			Assert.Equal("No.Such.Key", ClientInfo.msg("No.Such.Key"));
+			// every "=Key" text of the screens has its entry (issue 23)
+			string l_catalogue = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "setup/Messages.xml"));
+			string l_src = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../004_libui/src");
+			foreach (string l_file in Directory.GetFiles(l_src, "*.cs", SearchOption.AllDirectories))
+				foreach (System.Text.RegularExpressions.Match l_key in System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(l_file), "\"=([\\w.?()]+)\""))
+					Assert.True(l_catalogue.Contains("<key>" + l_key.Groups[1].Value + "</key>"), l_key.Value + " in " + l_file);
 
 			ClientInfo.LookupProcesser = new GTSLiteLookupTableProcesser();
 			Assert.Equal("user_code", ClientInfo.lookup("USER")["val_field"]);
@@ -120,6 +126,12 @@ namespace tests
 			answering(DialogResult.OK, f => { l_boxes++; f.DialogResult = DialogResult.OK; }, () => ((Button)find(l_view, "btnLogin")).PerformClick());
 			Assert.Equal(1, l_boxes);
 			Assert.False(l_form.IsDisposed);
+
+			// the station dialog left with Cancel keeps the station the login sends (issue 23)
+			LinkLabel l_station_link = (LinkLabel)find(l_view, "labelStation");
+			answering(DialogResult.Cancel, f => { find(f, "txtStation").Text = "ST77"; ((Button)find(f, "btnCancel")).PerformClick(); },
+				() => typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(l_station_link, new object[] { new LinkLabelLinkClickedEventArgs(null) }));
+			Assert.Equal("ST01 (HK)", l_station_link.Text);
 
 			// the right password goes on to the main window, whose title needs the program's entry assembly
 			// (none in the test host): the login itself is StandInServerTests.loginAcceptsTheRightPasswordAndRefusesAWrongOne

@@ -883,7 +883,7 @@ namespace lib.ui.appform
             UIViewLicenseInfo dialog = new UIViewLicenseInfo();
             dialog.setReadOnly(readyOnlyStationIdInput);
             dialog.stationInfo = station;
-            dialog.ShowDialog(this);
+            if (dialog.ShowDialog(this) != DialogResult.OK) return;
             station = dialog.stationInfo;
             refreshStation();
         }

@@ -81,7 +81,7 @@ where :ignore_error = 'Y' or :ignore_error = 'N' and not exists (select 1 from u
 insert into interface_log (sys_updtime, sys_user, remark, success_cnt)
 select datetime('now', 'localtime'), :user, '{system_id} {table_name}: ' || count(*) || ' rows, ' || count(error_msg) || ' in error',
   case when :ignore_error = 'Y' or count(error_msg) = 0 then count(*) - count(error_msg) else 0 end
-from upload_{table_name} where :ignore_error <> 'T'
+from upload_{table_name} having :ignore_error <> 'T'
 
 --@ UIViewUploadPreview.Get
 select * from upload_{table_name} order by sortorder
