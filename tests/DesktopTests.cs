@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
 using lib.data;
@@ -121,7 +122,7 @@ namespace tests
 		public void windowMenuLocksGroupsAndScalesTheWindowAndRefusesAFontOver36()
 		{
 			UIMainForm l_main = mainForm("ADMIN", "admin123");
-			UIFunctionForm l_form = (UIFunctionForm)l_main.startFunction("TLS.Clock", true);
+			UIFunctionForm l_form = (UIFunctionForm)l_main.startFunction("SET.Ccy", true);
 			Menu.MenuItemCollection l_menu = l_form.view.ContextMenu.MenuItems;
 
 			l_menu[0].PerformClick();
@@ -146,6 +147,9 @@ namespace tests
 			Assert.Equal(1, l_boxes);
 			Assert.Equal(14, l_form.view.scale_size);
 			Assert.Equal(14f, l_form.Font.Size);
+			// the grid's headers grow with its rows, so their text stays drawn (issue 24)
+			UIGrid l_grid = find<UIGrid>(l_form, "grid");
+			Assert.True(l_grid.ColumnHeadersHeight >= l_grid.RowTemplate.Height, l_grid.ColumnHeadersHeight + " for rows " + l_grid.RowTemplate.Height + " high");
 			Assert.False(l_menu[8].Enabled);
 			l_main.Dispose();
 		}
@@ -334,11 +338,25 @@ namespace tests
 			find<Button>(l_view, "btnRefreshNews").PerformClick();
 			UIGrid l_grid = find<UIGrid>(l_view, "gridNews");
 			DataTable l_list = ((DataSet)l_grid.DataSource).Tables["today_news"];
+			// the tick, written into the record as a click does, is drawn (issue 24)
+			Bitmap l_unticked = new Bitmap(l_grid.Width, l_grid.Height);
+			l_grid.DrawToBitmap(l_unticked, new Rectangle(Point.Empty, l_grid.Size));
 			l_list.Select("subject = 'Staff meeting'")[0]["action"] = "Y";
+			Bitmap l_ticked = new Bitmap(l_grid.Width, l_grid.Height);
+			l_grid.DrawToBitmap(l_ticked, new Rectangle(Point.Empty, l_grid.Size));
+			Assert.False(samePixels(l_unticked, l_ticked));
 			answering(delegate (Form a_form) { a_form.DialogResult = DialogResult.OK; return true; },
 				() => find<Button>(l_view, "btnDeleteNews").PerformClick());
 			Assert.Empty(l_list.Select("subject = 'Staff meeting'"));
 			l_form.Dispose();
+		}
+
+		static bool samePixels(Bitmap a, Bitmap b)
+		{
+			for (int x = 0; x < a.Width; x++)
+				for (int y = 0; y < a.Height; y++)
+					if (a.GetPixel(x, y) != b.GetPixel(x, y)) return false;
+			return true;
 		}
 
 		[Fact]

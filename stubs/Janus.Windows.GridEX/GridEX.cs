@@ -875,6 +875,7 @@ namespace Janus.Windows.GridEX
 			base.OnFontChanged(e);
 			DefaultCellStyle.Font = Font;
 			ColumnHeadersDefaultCellStyle.Font = Font;
+			ColumnHeadersHeight = Font.Height + 9;
 			RowTemplate.Height = Font.Height + 9;
 			foreach (DataGridViewRow r in Rows) r.Height = RowTemplate.Height;
 			if (card != null) card.Font = Font;

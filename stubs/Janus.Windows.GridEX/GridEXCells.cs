@@ -27,6 +27,9 @@ namespace Janus.Windows.GridEX
 		{
 			base.Paint(g, clip, bounds, rowIndex, state, value, "", errorText, style, border, parts);
 			if (column == null) return;
+			// the value of the bound record: toggling writes the record, and a column added before the data was merged keeps no cell value
+			DataRowView row = rowIndex >= 0 && DataGridView != null ? DataGridView.Rows[rowIndex].DataBoundItem as DataRowView : null;
+			if (row != null && row.Row.Table.Columns.Contains(column.DataMember)) value = row[column.DataMember];
 			Rectangle r = new Rectangle(bounds.X + (bounds.Width - 13) / 2, bounds.Y + (bounds.Height - 13) / 2, 13, 13);
 			ControlPaint.DrawCheckBox(g, r, GridEX.sameValue(value, column.CheckBoxTrueValue) ? ButtonState.Checked | ButtonState.Flat : ButtonState.Flat);
 		}
