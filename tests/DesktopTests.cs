@@ -339,16 +339,20 @@ namespace tests
 			UIGrid l_grid = find<UIGrid>(l_view, "gridNews");
 			DataTable l_list = ((DataSet)l_grid.DataSource).Tables["today_news"];
 			// the tick, written into the record as a click does, is drawn (issue 24)
-			Bitmap l_unticked = new Bitmap(l_grid.Width, l_grid.Height);
-			l_grid.DrawToBitmap(l_unticked, new Rectangle(Point.Empty, l_grid.Size));
+			Bitmap l_unticked = drawn(l_grid);
 			l_list.Select("subject = 'Staff meeting'")[0]["action"] = "Y";
-			Bitmap l_ticked = new Bitmap(l_grid.Width, l_grid.Height);
-			l_grid.DrawToBitmap(l_ticked, new Rectangle(Point.Empty, l_grid.Size));
-			Assert.False(samePixels(l_unticked, l_ticked));
+			Assert.False(samePixels(l_unticked, drawn(l_grid)));
 			answering(delegate (Form a_form) { a_form.DialogResult = DialogResult.OK; return true; },
 				() => find<Button>(l_view, "btnDeleteNews").PerformClick());
 			Assert.Empty(l_list.Select("subject = 'Staff meeting'"));
 			l_form.Dispose();
+		}
+
+		static Bitmap drawn(Control a_control)
+		{
+			Bitmap l_picture = new Bitmap(a_control.Width, a_control.Height);
+			a_control.DrawToBitmap(l_picture, new Rectangle(Point.Empty, a_control.Size));
+			return l_picture;
 		}
 
 		static bool samePixels(Bitmap a, Bitmap b)

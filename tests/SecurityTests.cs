@@ -149,7 +149,7 @@ namespace tests
 
 		static void typeIn(Control a_root, string a_box, string a_text)
 		{
-			find<Control>(a_root, a_box).Text = a_text;
+			type(a_root, a_box, a_text);
 			leave(find<Control>(a_root, a_box));
 		}
 

@@ -810,6 +810,14 @@ namespace Janus.Windows.GridEX
 			return a.Equals(b) || a.ToString() == b.ToString();
 		}
 
+		// the value of a_member in the record bound to row r of dgv (the cells paint it: Mono leaves some cell values empty);
+		// value when the row has no such record or field
+		internal static object recordValue(DataGridView dgv, int r, string a_member, object value)
+		{
+			DataRowView v = r >= 0 && dgv != null ? dgv.Rows[r].DataBoundItem as DataRowView : null;
+			return v != null && v.Row.Table.Columns.Contains(a_member) ? v[a_member] : value;
+		}
+
 		internal static bool parse(GridEXColumn c, object a_formatted, Type t, out object a_value)
 		{
 			a_value = DBNull.Value;

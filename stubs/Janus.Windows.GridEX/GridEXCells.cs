@@ -3,7 +3,6 @@
 // a text cell with an ellipsis button, and a drop-down cell. (Mono edits every text-box cell with its own
 // text box whatever the cell's EditType, so date cells are text cells whose text is parsed as a date.)
 using System;
-using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -27,9 +26,8 @@ namespace Janus.Windows.GridEX
 		{
 			base.Paint(g, clip, bounds, rowIndex, state, value, "", errorText, style, border, parts);
 			if (column == null) return;
-			// the value of the bound record: toggling writes the record, and a column added before the data was merged keeps no cell value
-			DataRowView row = rowIndex >= 0 && DataGridView != null ? DataGridView.Rows[rowIndex].DataBoundItem as DataRowView : null;
-			if (row != null && row.Row.Table.Columns.Contains(column.DataMember)) value = row[column.DataMember];
+			// toggling writes the record, and a column added before the data was merged keeps no cell value
+			value = GridEX.recordValue(DataGridView, rowIndex, column.DataMember, value);
 			Rectangle r = new Rectangle(bounds.X + (bounds.Width - 13) / 2, bounds.Y + (bounds.Height - 13) / 2, 13, 13);
 			ControlPaint.DrawCheckBox(g, r, GridEX.sameValue(value, column.CheckBoxTrueValue) ? ButtonState.Checked | ButtonState.Flat : ButtonState.Flat);
 		}
@@ -73,8 +71,7 @@ namespace Janus.Windows.GridEX
 			DataGridViewAdvancedBorderStyle border, DataGridViewPaintParts parts)
 		{
 			base.Paint(g, clip, bounds, rowIndex, state, value, "", errorText, style, border, parts);
-			DataRowView row = rowIndex >= 0 && DataGridView != null ? DataGridView.Rows[rowIndex].DataBoundItem as DataRowView : null;
-			if (row != null && row.Row.Table.Columns.Contains(OwningColumn.DataPropertyName)) value = row[OwningColumn.DataPropertyName];
+			value = GridEX.recordValue(DataGridView, rowIndex, OwningColumn.DataPropertyName, value);
 			if (dropDown == null || value == null || value == DBNull.Value) return;
 			Rectangle r = new Rectangle(bounds.X + 2, bounds.Y, bounds.Width - 20, bounds.Height);
 			Color fore = (state & DataGridViewElementStates.Selected) != 0 ? style.SelectionForeColor : style.ForeColor;
