@@ -13,6 +13,7 @@ using lib.info;
 using lib.ui.appform;
 using lib.ui.control;
 using lib.ui.form;
+using Mono.Data.Sqlite;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using Xunit;
@@ -184,6 +185,46 @@ namespace tests
 			for (int i = 0; i < 3; i++)
 				l_rows[i] = l_sheet.GetRow(4 + i).GetCell(0) + " " + l_sheet.GetRow(4 + i).GetCell(1) + " " + l_sheet.GetRow(4 + i).GetCell(2);
 			Assert.Equal(new string[] { "A1001 0005 2000", "A1002 0005 1000", "A1001 0700 300" }, l_rows);
+		}
+
+		[Fact]
+		public void reportFiguresKeepTheirFractionWhenTheFirstRowIsWhole()
+		{
+			// rows dated after today, which no other report reaches; in their window the first row's figures are whole
+			using (SqliteConnection l_db = new SqliteConnection("Data Source=" + fixture.dir + "/standin.db"))
+			{
+				l_db.Open();
+				SqliteCommand l_insert = l_db.CreateCommand();
+				l_insert.CommandText = "insert into cacc_cash_txn (txn_id, account_no, ccy, txn_date, amount, remark) values"
+					+ " ('C9001', 'A7777', 'EUR', date('now', 'localtime', '+998 days'), 4321.25, 'Deposit'),"
+					+ " ('C9002', 'A7777', 'EUR', date('now', 'localtime', '+1000 days'), -321.25, 'Fee');"
+					+ " insert into cacc_stock_txn (txn_id, account_no, stock_code, trade_time, quantity, price) values"
+					+ " ('S9001', 'A7777', '0001', datetime(date('now', 'localtime', '+1000 days'), '+10 hours'), 100, 50),"
+					+ " ('S9002', 'A7777', '0002', datetime(date('now', 'localtime', '+1000 days'), '+10 hours'), 300, 60.125)";
+				l_insert.ExecuteNonQuery();
+			}
+			DateTime l_day = DateTime.Today.AddDays(1000);
+			UIMainForm l_main = mainForm("ADMIN", "admin123");
+			UIViewReport l_cash = (UIViewReport)open(l_main, "RPT.CaccCashPosition");
+			criteria(l_cash)["a_from_date"] = l_day.AddDays(-1);
+			criteria(l_cash)["a_to_date"] = l_day;
+			find<ComboBox>(l_cash, "comboSort").SelectedIndex = 0;
+			find<Button>(l_cash, "btnReport").PerformClick();
+			Assert.Contains("\nA1001  HKD  97499.5  0  97499.5\n", pageText(preview(l_main)));
+			Assert.Contains("\nA7777  EUR  4321.25  -321.25  4000", pageText(preview(l_main)));
+
+			UIViewReport l_stock = (UIViewReport)open(l_main, "RPT.CaccStockPosition");
+			criteria(l_stock)["a_date"] = l_day;
+			criteria(l_stock)["a_account_no"] = "A7777";
+			string l_xls = dialogFile("cost.xls");
+			answering(l_xls, 0, null, () => find<Button>(l_stock, "btnExcelExport").PerformClick());
+			l_main.Dispose();
+			using (FileStream l_stream = File.OpenRead(l_xls))
+			{
+				ISheet l_sheet = new HSSFWorkbook(l_stream).GetSheetAt(0);
+				Assert.Equal("0001 5000", l_sheet.GetRow(4).GetCell(1) + " " + l_sheet.GetRow(4).GetCell(3));
+				Assert.Equal("0002 18037.5", l_sheet.GetRow(5).GetCell(1) + " " + l_sheet.GetRow(5).GetCell(3));
+			}
 		}
 
 		// a_text typed into the a_line-th value of the criteria card, which is then left

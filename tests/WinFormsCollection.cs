@@ -31,7 +31,7 @@ namespace tests
 		public DialogWatchdog()
 		{
 			string l_config = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".mono/mwf_config");
-			if (File.Exists(l_config))
+			if (File.Exists(l_config) && new FileInfo(l_config).Length > 0)
 			{
 				XmlDocument l_doc = new XmlDocument();
 				l_doc.Load(l_config);

@@ -1,18 +1,19 @@
 -- Stand-in application server, reports area (issue 11): report SQL (report:KEY, ORDER BY from report_sort
 -- through {sort}), the report job item control, the job runner's keys and the lookups the report screens use.
+-- Figures are total(), always real: a column typed by a whole first row would cut the fractions of the rest.
 
 --@ report:obmeno.report.RptCaccCashPosition
 select t.account_no, t.ccy,
-  sum(case when date(t.txn_date) < date(:a_from_date) then t.amount else 0 end) opening_balance,
-  sum(case when date(t.txn_date) >= date(:a_from_date) then t.amount else 0 end) movement,
-  sum(t.amount) closing_balance
+  total(case when date(t.txn_date) < date(:a_from_date) then t.amount else 0 end) opening_balance,
+  total(case when date(t.txn_date) >= date(:a_from_date) then t.amount else 0 end) movement,
+  total(t.amount) closing_balance
 from cacc_cash_txn t
 where date(t.txn_date) <= date(:a_to_date) and (:a_ccy is null or t.ccy = :a_ccy)
 group by t.account_no, t.ccy
 order by {sort}
 
 --@ report:obmeno.report.RptCaccStockPosition
-select t.account_no, t.stock_code, sum(t.quantity) quantity, sum(t.quantity * t.price) cost_amount
+select t.account_no, t.stock_code, total(t.quantity) quantity, total(t.quantity * t.price) cost_amount
 from cacc_stock_txn t
 where t.trade_time <= date(:a_date) || ' ' || :a_cut_off_time and (:a_account_no is null or t.account_no = :a_account_no)
 group by t.account_no, t.stock_code
