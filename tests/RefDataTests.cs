@@ -212,6 +212,36 @@ namespace tests
 			Assert.Equal("Y", l_saved["load_setting_on_login"]);
 		}
 
+		// the save key pressed while a grid cell is in edit, a key message to the cell's editor, stores the typed
+		// text as the toolbar Save does (issue 29); F12 stands for it, as no test can hold down Ctrl
+		[Fact]
+		public void saveKeyStoresTheTextOfTheGridCellInEdit()
+		{
+			UIViewCcy l_view = show(new UIViewCcy());
+			UIGrid l_grid = find<UIGrid>(l_view, "grid");
+			l_grid.Focus();
+			l_grid.CurrentCell = l_grid.Rows[table(l_view, "ccy").Rows.IndexOf(table(l_view, "ccy").Select("ccy = 'USD'")[0])].Cells[1];
+			l_grid.BeginEdit(true);
+			l_grid.EditingControl.Text = "Dollar Fresh";
+			object l_save = ClientInfo.systemSetting()["save_key_code"];
+			ClientInfo.systemSetting()["save_key_code"] = "F12";
+			Message l_key = Message.Create(l_grid.EditingControl.Handle, 0x100, (IntPtr)Keys.F12, IntPtr.Zero);
+			try
+			{
+				withDialogs(answerOk, delegate {
+					typeof(Control).GetMethod("ProcessKeyMessage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(l_grid.EditingControl, new object[] { l_key });
+				});
+			}
+			finally
+			{
+				ClientInfo.systemSetting()["save_key_code"] = l_save;
+			}
+			l_view.exitForm();
+
+			DataTable l_saved = ClientInfo.CurrentDBEngine.retrieveControlDataSet("CCY", new ParameterRow()).Tables["ccy"];
+			Assert.Equal("Dollar Fresh", l_saved.Select("ccy = 'USD'")[0]["name"]);
+		}
+
 		[Fact]
 		public void systemFeatureValueTakesEffectAtTheNextLogin()
 		{

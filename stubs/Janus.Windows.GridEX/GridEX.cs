@@ -8,6 +8,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Globalization;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace Janus.Windows.GridEX
@@ -743,6 +744,22 @@ namespace Janus.Windows.GridEX
 			if (v == null || newTouched || !v.IsNew || CurrentRow != null && CurrentRow.DataBoundItem == v || !IsHandleCreated) return;
 			newRecord = null;
 			BeginInvoke((MethodInvoker)delegate { if (v.IsNew) v.CancelEdit(); });
+		}
+
+		private static readonly MethodInfo keyPreview = typeof(Control).GetMethod("ProcessKeyPreview", BindingFlags.NonPublic | BindingFlags.Instance);
+
+		/// <summary>
+		/// Mono's DataGridView keeps the keys of a cell in edit from its parents; they go on to the parents' key
+		/// preview, as under .NET, so the window's keys (KeyPreview) act while a cell is in edit.
+		/// </summary>
+		protected override bool ProcessKeyPreview(ref Message m)
+		{
+			if (base.ProcessKeyPreview(ref m)) return true;
+			if (Parent == null) return false;
+			object[] a = { m };
+			bool r = (bool)keyPreview.Invoke(Parent, a);
+			m = (Message)a[0];
+			return r;
 		}
 
 		/// <summary>With EnterKeyBehavior None, Enter outside a cell edit only raises KeyDown and stays on the row.</summary>
