@@ -220,7 +220,8 @@ namespace tests
 			UIViewCcy l_view = show(new UIViewCcy());
 			UIGrid l_grid = find<UIGrid>(l_view, "grid");
 			l_grid.Focus();
-			l_grid.CurrentCell = l_grid.Rows[table(l_view, "ccy").Rows.IndexOf(table(l_view, "ccy").Select("ccy = 'USD'")[0])].Cells[1];
+			DataTable l_ccy = table(l_view, "ccy");
+			l_grid.CurrentCell = l_grid.Rows[l_ccy.Rows.IndexOf(l_ccy.Select("ccy = 'USD'")[0])].Cells[1];
 			l_grid.BeginEdit(true);
 			l_grid.EditingControl.Text = "Dollar Fresh";
 			object l_save = ClientInfo.systemSetting()["save_key_code"];

@@ -210,8 +210,9 @@ namespace tests
 			criteria(l_cash)["a_to_date"] = l_day;
 			find<ComboBox>(l_cash, "comboSort").SelectedIndex = 0;
 			find<Button>(l_cash, "btnReport").PerformClick();
-			Assert.Contains("\nA1001  HKD  97499.5  0  97499.5\n", pageText(preview(l_main)));
-			Assert.Contains("\nA7777  EUR  4321.25  -321.25  4000", pageText(preview(l_main)));
+			string l_page = pageText(preview(l_main));
+			Assert.Contains("\nA1001  HKD  97499.5  0  97499.5\n", l_page);
+			Assert.Contains("\nA7777  EUR  4321.25  -321.25  4000", l_page);
 
 			UIViewReport l_stock = (UIViewReport)open(l_main, "RPT.CaccStockPosition");
 			criteria(l_stock)["a_date"] = l_day;

@@ -250,7 +250,8 @@ namespace tests
 			click(l_view, "btnOK");
 			Assert.Equal(DialogResult.OK, l_form.DialogResult);
 		}
-			[Fact]
+
+		[Fact]
 		public void userIsCreatedWithRightsGroupAndRemarkThenEditedReopenedAndDeleted()
 		{
 			fixture.login("ADMIN", "admin123");
