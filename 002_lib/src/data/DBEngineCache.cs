@@ -242,7 +242,7 @@ namespace lib.data
             {
                 dt_cached_schema = dbEngine.retrieveTableSchema(a_key , a_sql_param);
                 sqlSchemaCache[sql_schema_cache_key] = dt_cached_schema;
-                return dt_cached_schema;
+                return dt_cached_schema.Copy();
             }
             else
             {
@@ -428,7 +428,7 @@ namespace lib.data
             {
                 dt_cached_schema = dbEngine.retrieveLookupTableSchema(a_lookup_key , a_sql_param);
                 lookupSchemaCache[lookup_schema_cache_key] = dt_cached_schema;
-                return dt_cached_schema;
+                return dt_cached_schema.Copy();
             }
             else
             {
