@@ -66,7 +66,13 @@ namespace lib.util
                 catch (Exception ex)
                 {
                     Library.errHandle("ClientLib", ex);
-                    return Image.FromStream(ClientInfo.CurrentIconLibrary.getIconFile("question.ico"), true);
+                    Image fallbackImage = imageCache["question.ico"] as Image;
+                    if (fallbackImage == null)
+                    {
+                        fallbackImage = Image.FromStream(ClientInfo.CurrentIconLibrary.getIconFile("question.ico"), true);
+                        imageCache["question.ico"] = fallbackImage;
+                    }
+                    return fallbackImage;
                 }
             }
             return image;
@@ -87,7 +93,13 @@ namespace lib.util
                 catch (Exception ex)
                 {
                     Library.errHandle("ClientLib", ex);
-                    return new Icon(ClientInfo.CurrentIconLibrary.getIconFile("question.ico"));
+                    Icon fallbackIcon = iconCache["question.ico"] as Icon;
+                    if (fallbackIcon == null)
+                    {
+                        fallbackIcon = new Icon(ClientInfo.CurrentIconLibrary.getIconFile("question.ico"));
+                        iconCache["question.ico"] = fallbackIcon;
+                    }
+                    return fallbackIcon;
                 }
             }
             return icon;
