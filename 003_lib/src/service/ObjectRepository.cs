@@ -33,6 +33,7 @@ namespace lib.service{
 
 		#region initClient
 		private static void initClient() {
+			lock (typeof(ObjectRepository)) {
 			if (!isClientInitialized) {
 				Library.logMessage(typeof(ObjectRepository).Name, "init client called");
 				IClientChannelSinkProvider l_provider = createClientSinkProvider();
@@ -45,6 +46,7 @@ namespace lib.service{
 				}
 				ChannelServices.RegisterChannel(l_channel, false);
 				isClientInitialized = true;
+			}
 			}
 		}
 		#endregion
@@ -88,7 +90,7 @@ namespace lib.service{
 		#region getServerHostName
 		public static string getServerHostName(string a_server_code) {
 			HostInfo l_info = (HostInfo)serverHostInfo[a_server_code];
-			if (l_info != null && !Library.isEmpty(l_info.name)) {
+			if (l_info != null && !Library.isEmpty(l_info.serverName)) {
 				return l_info.serverName;
 			}
 			return AppInfo.HostRemoting;
