@@ -168,8 +168,9 @@ namespace lib.streaming {
 
 		#region onMessageReceived
 		private void onMessageReceived(object a_state) {
-			if(m_onMessageReceived != null){
-				m_onMessageReceived(this, new BroadcastReceiverEventArgs(a_state));
+			BroadcastReceiverEventHandler handler = m_onMessageReceived;
+			if(handler != null){
+				handler(this, new BroadcastReceiverEventArgs(a_state));
 			}
 		}
 		#endregion
