@@ -254,10 +254,13 @@ namespace lib.streaming {
 		public void disconnect() {
 			if(tcpSocket != null) {
 				tcpSocket.Close();
+				tcpSocket = null;
 			}
 			if(udpSocket != null) {
 				udpSocket.Close();
+				udpSocket = null;
 			}
+			_socket = null;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
