@@ -389,7 +389,12 @@ namespace lib.streaming {
 				this.debugOut("waiting for distributor id");
 				// first bytes are the distributor id
 				byte[] buffer = new byte[this.distributorIdLength];
-				this.socket.Receive(buffer);
+				int l_read = 0;
+				while(l_read < buffer.Length) {
+					int l_n = this.socket.Receive(buffer, l_read, buffer.Length - l_read, System.Net.Sockets.SocketFlags.None);
+					if(l_n <= 0) break;
+					l_read += l_n;
+				}
 				this._distributorId = System.Text.Encoding.ASCII.GetString(buffer).Trim();
 				this.debugOut("distributor id received = " + this._distributorId);
 			}
