@@ -38,7 +38,7 @@ namespace lib.streaming {
 			}
 			set {
 				// validate value
-				int l_val = Convert.ToInt16(this.tagAsciiCode);
+				int l_val = Convert.ToInt16(value);
 				if((l_val>0) && (l_val <256)) {
 					p_tag_ascii = value;
 				} else {
