@@ -17,6 +17,7 @@ namespace lib.util
   static public ExpressionEvaluator createEvaluator(EvaluatorDefinition a_def)
   {
   string source = null;
+  lock (evaluatorCache)
   try
   {
    ExpressionEvaluator expr = evaluatorCache[(a_def.expression) + ":" + a_def.paramDef] as ExpressionEvaluator;
