@@ -13,6 +13,7 @@ namespace lib.util
         private int interval;
         private string name;
         private IDictionary pendingItem;
+        private volatile Thread worker;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public KeyItemProcess(string a_name, WaitCallback a_func, bool a_auto_start)
@@ -69,11 +70,14 @@ namespace lib.util
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int getPendingItemCount()
         {
-            if (this.pendingItem != null)
+            lock (this)
             {
-                return this.pendingItem.Count;
+                if (this.pendingItem != null)
+                {
+                    return this.pendingItem.Count;
+                }
+                return 0;
             }
-            return 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -104,7 +108,7 @@ namespace lib.util
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void run()
         {
-            while (!this.quit)
+            while (!this.quit && (this.worker == Thread.CurrentThread))
             {
                 try
                 {
@@ -120,7 +124,14 @@ namespace lib.util
                             DateTime now = DateTime.Now;
                             foreach (object obj2 in dictionary.Values)
                             {
-                                this.func(obj2);
+                                try
+                                {
+                                    this.func(obj2);
+                                }
+                                catch (Exception itemException)
+                                {
+                                    Library.errHandle(this, itemException);
+                                }
                             }
                             double elapsed = (DateTime.Now - now).TotalMilliseconds;
                             if (elapsed > 500.0)
@@ -153,7 +164,8 @@ namespace lib.util
             if (!this.isStarted())
             {
                 this.quit = false;
-                new Thread(new ThreadStart(this.run)).Start();
+                this.worker = new Thread(new ThreadStart(this.run));
+                this.worker.Start();
             }
             else
             {
