@@ -38,6 +38,14 @@ namespace lib.util
                 waits = this.createKeyWaits(a_key);
                 if ((waits != null) && !Monitor.TryEnter(waits, 15000))
                 {
+                    lock (this.lockTable)
+                    {
+                        waits.waits--;
+                        if ((waits.waits <= 0) && (this.lockTable[a_key] == waits))
+                        {
+                            this.lockTable.Remove(a_key);
+                        }
+                    }
                     throw new Exception("Lock Request Timeout, Fail to lock key " + a_key);
                 }
             }
