@@ -29,7 +29,10 @@ namespace lib.util
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IDictionary getAllKeys()
         {
-            return new Hashtable(this.data);
+            lock (this)
+            {
+                return new Hashtable(this.data);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
