@@ -9,6 +9,7 @@ namespace lib.util{
 		private IList pendingItem=null;
 		private AutoResetEvent ready=new AutoResetEvent(false);
 		private bool quit=true;
+		private volatile Thread worker;
     private int interval=0;
     public bool isSTAThreadApartmentMode = false;
 
@@ -49,8 +50,9 @@ namespace lib.util{
 			}
 		}
     public int getPendingItemCount() {
-      if (pendingItem != null) {
-        return pendingItem.Count;
+      IList p = pendingItem;
+      if (p != null) {
+        return p.Count;
       }
       return 0;
     }
@@ -67,6 +69,7 @@ namespace lib.util{
 			if (!isStarted()){
 				quit=false;
 				Thread t=new Thread(new ThreadStart(run));
+				worker=t;
         if (isSTAThreadApartmentMode) {
           t.SetApartmentState(ApartmentState.STA);
         }
@@ -80,7 +83,7 @@ namespace lib.util{
 			ready.Set();
 		}
 		private void run(){
-      while (!quit) {
+      while (!quit && worker==Thread.CurrentThread) {
         try {
           IList list = requestPendingItems();
           if (list == null) {
@@ -92,7 +95,11 @@ namespace lib.util{
                 listFunc(list);
               } else {
                 foreach (object item in list) {
-                  itemFunc(item);
+                  try {
+                    itemFunc(item);
+                  } catch (Exception itemException) {
+                    Library.errHandle(this, itemException);
+                  }
                 }
               }
               double ts = (DateTime.Now - t1).TotalMilliseconds;
