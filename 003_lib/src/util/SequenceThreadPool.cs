@@ -129,12 +129,20 @@ namespace lib.util {
         waitForReady();
         if (isRunning) {
           // get a waiting message.
-          SeqMessage sm = (SeqMessage)messages.Dequeue();
+          SeqMessage sm;
+          lock (messages.SyncRoot) {
+            if (messages.Count == 0) continue;
+            sm = (SeqMessage)messages.Dequeue();
+          }
           onMessageQueueSizeChanged(EventArgs.Empty);
 
           if (markItemWorking(sm)) {
             // get a waiting thread.
-            WorkerThreadRunnable wtr = (WorkerThreadRunnable)threads.Dequeue();
+            WorkerThreadRunnable wtr;
+            lock (threads.SyncRoot) {
+              if (threads.Count == 0) continue;
+              wtr = (WorkerThreadRunnable)threads.Dequeue();
+            }
             onAvailableThreadSizeChanged(EventArgs.Empty);
             wtr.run(sm);
           }
