@@ -5,7 +5,8 @@ namespace lib.util{
 	public class TimerProcess{
 		private ITimerProcess func;
 		private AutoResetEvent ready=new AutoResetEvent(false);
-		private bool quit=true;
+		private volatile bool quit=true;
+		private volatile Thread worker;
 		public TimerProcess(ITimerProcess a_func){
 			func=a_func;
 		}
@@ -23,6 +24,7 @@ namespace lib.util{
 			if (!isStarted()){
 				quit=false;
 				Thread t=new Thread(new ThreadStart(run));
+				worker=t;
         t.Start();
 			}else{
 				debugOut("timer already started");
@@ -36,7 +38,7 @@ namespace lib.util{
       ready.Set();
     }
     private void run(){
-      while (!quit) {
+      while (!quit && worker==Thread.CurrentThread) {
         try {
           int d = func.getInterval();
           if (d >= 0) {
@@ -44,7 +46,7 @@ namespace lib.util{
           } else {
             ready.WaitOne();
           }
-          if (!quit) {
+          if (!quit && worker==Thread.CurrentThread) {
             func.run();
           }
         } catch (Exception e) {
