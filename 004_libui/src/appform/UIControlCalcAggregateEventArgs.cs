@@ -14,7 +14,7 @@ namespace lib.ui.appform {
     }
 
     private decimal getDecimal(object a_value) {
-      return a_value.Equals(System.Convert.DBNull) ? 0 : (decimal)a_value;
+      return a_value.Equals(System.Convert.DBNull) ? 0 : System.Convert.ToDecimal(a_value);
     }
 
     public decimal calcSum( string a_column) {
