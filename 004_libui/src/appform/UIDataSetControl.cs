@@ -333,6 +333,7 @@ namespace lib.ui.appform {
         }
 
         public void saveDataSetWithoutWarning() {
+            endCurrentEdit(dataSet);
             if (dataSet.GetChanges() != null) {
                 //save any pending changes
                 bool displayMessageAfterSave = this.displayMessageAfterSave;
@@ -459,10 +460,10 @@ namespace lib.ui.appform {
                     foreach (string pk in pk_fields.Split(',')) {
                         if (curr_row.RowState == DataRowState.Deleted) {
                             lib.util.Library.joinString(buff,
-                                ",", lib.util.Library.toString(curr_row[pk, DataRowVersion.Original]));
+                                ",", lib.util.Library.toString(curr_row[pk.Trim(), DataRowVersion.Original]));
                         } else {
                             lib.util.Library.joinString(buff,
-                                ",", lib.util.Library.toString(curr_row[pk]));
+                                ",", lib.util.Library.toString(curr_row[pk.Trim()]));
                         }
                     }
 
@@ -571,7 +572,7 @@ namespace lib.ui.appform {
 
                 foreach (string pk in pk_fields.Split(',')) {
                     lib.util.Library.joinString(buff,
-                        ",", lib.util.Library.toString(a_event.parameterRow[pk]));
+                        ",", lib.util.Library.toString(a_event.parameterRow[pk.Trim()]));
                 }
 
                 param_audit.control_key_value = buff.ToString();
