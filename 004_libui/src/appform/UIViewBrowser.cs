@@ -90,7 +90,7 @@ namespace lib.ui.appform
             {
                 components.Dispose();
             }
-            if (browser != null)
+            if (disposing && browser != null)
             {
                 debugOut("browser dispose");
                 browser.Dispose();
