@@ -114,7 +114,9 @@ namespace lib.ui.appform {
       if (size < 10) {
         size = 10;
       }
-      this.labelTime.Font = new Font(this.labelTime.Font.FontFamily, (float)size);
+      Font oldFont = this.labelTime.Font;
+      this.labelTime.Font = new Font(oldFont.FontFamily, (float)size);
+      oldFont.Dispose();
       System.Drawing.Size minimumSize = System.Windows.Forms.TextRenderer.MeasureText("88:88:88", this.labelTime.Font);
       // Centres the widest possible text rather than the current text, so the label does not shift
       // as the digits change; the 10 px shift to the left is clamped at 0.
