@@ -343,7 +343,7 @@ namespace lib.ui.appform {
     	if (openFileDialog.ShowDialog(ClientLib.findForm(this)) == DialogResult.OK) {
     		string[] fileNames = openFileDialog.FileNames;
     		foreach(string item in fileNames) {
-    			txtAttachment.AppendText(item + "\n");
+    			txtAttachment.AppendText(item + Environment.NewLine);
     		}
     	}
     }
