@@ -45,6 +45,7 @@ namespace lib.ui.appform {
 		private lib.ui.control.UILabel uiLabel2;
 		private FolderBrowserDialog folderBrowserDialog;
 		private DateTime today;
+		private DateTime lastSchedulerTick = DateTime.MinValue;
 		private lib.ui.control.UIDateTimePicker txtImportTime;
 		private lib.ui.control.UILabel uiLabel3;
 		private lib.ui.control.UICheckBox cbEnableImportScheduler;
@@ -1398,7 +1399,7 @@ namespace lib.ui.appform {
 				foreach(DataRow r in tableExport.Select()) {
 					r["export"] = cbExportAll.Checked ? "Y" : "N";
 				}
-				tableData.AcceptChanges();
+				tableExport.AcceptChanges();
 			}
 			catch (Exception ex) {
 				ClientLib.errHandle(this, ex);
@@ -1438,8 +1439,10 @@ namespace lib.ui.appform {
                 string now;
                 DateTime serv_clock = UIMainForm.activeMainForm.serverClock.getServerTime();
                 now = serv_clock.ToString("HH:mm:ss");
+                DateTime last_tick = lastSchedulerTick;
+                lastSchedulerTick = serv_clock;
                 //import
-                if (this.cbEnableImportScheduler.Checked && now == this.txtImportTime.Value.ToString("HH:mm:ss")) {
+                if (this.cbEnableImportScheduler.Checked && isScheduleReached(last_tick, serv_clock, now, this.txtImportTime.Value)) {
                     debugOut("trigger auto import");
                     try {
                         callUpload();
@@ -1451,7 +1454,7 @@ namespace lib.ui.appform {
                     }
                 }
                 //export
-                if (this.cbEnableExportScheduler.Checked && now == this.txtExportTime.Value.ToString("HH:mm:ss")) {
+                if (this.cbEnableExportScheduler.Checked && isScheduleReached(last_tick, serv_clock, now, this.txtExportTime.Value)) {
                     debugOut("trigger auto export");
                     try {
                         callExport();
@@ -1461,6 +1464,17 @@ namespace lib.ui.appform {
                     }
                 }
 			}
+		}
+
+		private bool isScheduleReached(DateTime a_last, DateTime a_now, string a_now_s, DateTime a_time) {
+			if (a_last == DateTime.MinValue) {
+				return a_now_s == a_time.ToString("HH:mm:ss");
+			}
+			DateTime target = a_now.Date + new TimeSpan(a_time.Hour, a_time.Minute, a_time.Second);
+			if (target > a_now) {
+				target = target.AddDays(-1);
+			}
+			return target > a_last;
 		}
 
 		public override string getMiscSettings() {
