@@ -367,10 +367,12 @@ namespace lib.ui.appform
 			UIViewLookup view = createViewLookup(a_key, a_param, a_sql_param, a_table);
 			if (a_auto_search)
 				view.doSearch();
-			UIForm form = UIForm.createDialog(view);
-			if (form.ShowDialog(ClientLib.findForm(a_control)) == DialogResult.OK)
+			using (UIForm form = UIForm.createDialog(view))
 			{
-				return view.getSelectedRow();
+				if (form.ShowDialog(ClientLib.findForm(a_control)) == DialogResult.OK)
+				{
+					return view.getSelectedRow();
+				}
 			}
 			return null;
 		}
@@ -446,6 +448,7 @@ namespace lib.ui.appform
 				}
 				
 			}
+			form.Dispose();
 			return result;
 		}
 
@@ -491,9 +494,12 @@ namespace lib.ui.appform
             }
 			view_lookup.gridLookup.gridAttribute.rowSelectionMode = UIGridRowSelectionMode.MultipleSelection;
 			view_lookup.gridLookup.gridAttribute.enterKeyBehavior = UIGridEnterKeyBehavior.None;
-            if (UIForm.createDialog(view_lookup).ShowDialog(ClientLib.findForm(a_control)) == DialogResult.OK)
+            using (UIForm form = UIForm.createDialog(view_lookup))
             {
-                return view_lookup.getSelectedRows();
+                if (form.ShowDialog(ClientLib.findForm(a_control)) == DialogResult.OK)
+                {
+                    return view_lookup.getSelectedRows();
+                }
             }
             return null;
 		}
