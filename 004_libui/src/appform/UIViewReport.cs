@@ -65,9 +65,12 @@ namespace lib.ui.appform
         /// <param name="a_report_key"></param>
         public void initReportKey(string a_report_key, string a_report_cls)
         {
+            reportKey = a_report_key;
+            reportCls = a_report_cls;
             // Create Parameter Grid
 			gridParam.gridAttribute.initSelectionCriteria(ClientInfo.reportParam(a_report_key));
             // Create Sort-By combo box
+            comboSort.Items.Clear();
 		    IEnumerable sort = ClientInfo.reportSort(a_report_key);
 		    if (sort == null)
 		    {
