@@ -371,13 +371,21 @@ namespace lib.ui.appform
             uiReport.autoCreateToolBar = false;
 
             UIForm paramForm = UIForm.createDialog(uiReport);
-            uiReport.setSettingModeEnabled(paramRow, sortColumn);
-            if (paramForm.ShowDialog(this) == DialogResult.OK)
+            try
             {
-                DataSet report_param = uiReport.getSettingDataSet();
-                string retXML = report_param.GetXml();
-                currentEditingRow(tableItem)["report_param"] = retXML;
-                endCurrentEdit(tableItem);
+                uiReport.setSettingModeEnabled(paramRow, sortColumn);
+                if (paramForm.ShowDialog(this) == DialogResult.OK)
+                {
+                    DataSet report_param = uiReport.getSettingDataSet();
+                    string retXML = report_param.GetXml();
+                    currentEditingRow(tableItem)["report_param"] = retXML;
+                    endCurrentEdit(tableItem);
+                }
+            }
+            finally
+            {
+                paramForm.Dispose();
+                uiReport.Dispose();
             }
         }
 
