@@ -488,15 +488,17 @@ namespace lib.ui.appform
 						if (emails.Length > 0)
 						{
 							string emailFrom = ClientInfo.systemSetting()["email_from"].ToString();
-							MailMessage m = new MailMessage();
-							m.From = new MailAddress(emailFrom);
-							m.Attachments.Add(new Attachment(archiveDir));
-							m.Subject = reportTitle;
-							foreach(string email in emails)
+							using (MailMessage m = new MailMessage())
 							{
-								m.To.Add(email);
+								m.From = new MailAddress(emailFrom);
+								m.Attachments.Add(new Attachment(archiveDir));
+								m.Subject = reportTitle;
+								foreach(string email in emails)
+								{
+									m.To.Add(email);
+								}
+								Library.sendEmail(ClientInfo.CurrentFeature.SMTP, ClientInfo.CurrentFeature.SMTPUserAndPassword, ClientInfo.CurrentFeature.SMTPSecurityMode, m);
 							}
-							Library.sendEmail(ClientInfo.CurrentFeature.SMTP, ClientInfo.CurrentFeature.SMTPUserAndPassword, ClientInfo.CurrentFeature.SMTPSecurityMode, m);
 							this.addLog(reportTitle + "report emailed to " + row["email"].ToString());
 						}
 					}
