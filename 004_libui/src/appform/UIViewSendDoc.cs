@@ -794,16 +794,22 @@ namespace lib.ui.appform {
 			this.sendBefore();
 			IReportService reportService = (IReportService)ObjectRepository.getServerService(ServiceNames.REPORT);
 			IList<MailMessage> messageList = new List<MailMessage>();
-			if(this.cbEmail.Checked) {
-				messageList.Add(constructMailMessage("E"));
+			try {
+				if(this.cbEmail.Checked) {
+					messageList.Add(constructMailMessage("E"));
+				}
+				if(this.cbFax.Checked) {
+					messageList.Add(constructMailMessage("F"));
+				}
+				if(this.cbSMS.Checked) {
+					messageList.Add(constructMailMessage("SMS"));
+				}
+				this.sendMailMessage(messageList);
+			} finally {
+				foreach(MailMessage m in messageList) {
+					m.Dispose();
+				}
 			}
-			if(this.cbFax.Checked) {
-				messageList.Add(constructMailMessage("F"));
-			}
-			if(this.cbSMS.Checked) {
-				messageList.Add(constructMailMessage("SMS"));
-			}
-			this.sendMailMessage(messageList);
 			this.sendAfter();
 		}
 		#endregion
@@ -925,7 +931,7 @@ namespace lib.ui.appform {
 			IList<string> result = new List<string>();
 			foreach(string to in a_to.Split(new char[]{';',',',' '})) {
 				string s = to;
-				if(! Library.isEmpty(a_template)) {
+				if(! Library.isEmpty(a_template) && ! Library.isEmpty(s)) {
 					IDictionary table = new Hashtable();
 					table[a_fieldname] = s;
 					s = TemplateConvertor.convertTemplate(a_template, table);
