@@ -207,6 +207,8 @@ namespace tests
 			l_view.uploadFromDataTable(l_table, null);
 			bool l_enabled_with_error = find<Button>(l_view, "btnUpload").Enabled;
 			l_table.Rows[0]["quantity"] = "1000";
+			l_view.uploadFromDataTable(l_table, null);
+			Assert.True(find<Button>(l_view, "btnUpload").Enabled);
 			UIViewUploadPreview l_clean = new UIViewUploadPreview();
 			l_clean.uploadTableName = "trade";
 			l_clean.uploadSystemId = "TEST";

@@ -101,6 +101,7 @@ namespace lib.ui.appform {
 				btnUpload.Enabled = false;
 			} else {
 				lblMessage.ForeColor = SystemColors.ControlText;
+				btnUpload.Enabled = true;
 			}
 		}
 
