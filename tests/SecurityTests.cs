@@ -278,6 +278,9 @@ namespace tests
 			Assert.Equal("SEC.ForceLogout", l_view.data.Tables["user_access"].Rows[0]["func_code"]);
 			Assert.Equal(ClientInfo.msg("Lookup.USER_REMARK.DEPT"), l_view.data.Tables["user_remark"].Rows[0]["name"]);
 			l_view.data.Tables["users"].Rows[0]["license_type"] = "AGENT";
+			type(l_view, "txtNewPwd", "pass1515");
+			Assert.Contains("Error.DifferentPwd", Assert.ThrowsAny<Exception>(() => l_view.run("Save")).ToString());
+			type(l_view, "txtNewPwd", "");
 			find<UICheckBox>(l_view, "cbPwdNeverExpire").Checked = true;
 			answering(DialogResult.OK, () => l_view.run("Save"));
 

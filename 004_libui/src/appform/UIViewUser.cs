@@ -888,7 +888,7 @@ namespace lib.ui.appform
 			DataRow userRow = tableUsers.Rows[0];
 			userRow["user_code"] = userRow["user_code"];
 
-			if (!Library.isEmpty(this.txtNewPwd.Text) && !Library.isEmpty(this.txtRetypePwd.Text))
+			if (!Library.isEmpty(this.txtNewPwd.Text) || !Library.isEmpty(this.txtRetypePwd.Text))
 			{
 				if (this.txtNewPwd.Text != this.txtRetypePwd.Text)
 				{
