@@ -130,6 +130,7 @@ namespace lib.ui.appform
                         Cursor.Current = Cursors.Default;
                     }
                 }
+                processView.Dispose();
                 refreshGrid();
             }
         }
