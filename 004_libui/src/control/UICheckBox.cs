@@ -135,6 +135,10 @@ namespace lib.ui.control
       {
         if (value == null) {
           CheckState = CheckState.Indeterminate;
+          if (_value != null) {
+            _value = null;
+            OnValueChanged(new EventArgs());
+          }
           return;
         } // if
         debugOut("checked = " + value + "," + value.Equals(getCheckedValue()));
@@ -232,7 +236,9 @@ namespace lib.ui.control
     [MethodImpl(MethodImplOptions.NoInlining)]
     private bool postValue()
     {
-      if (Checked) {
+      if (CheckState == CheckState.Indeterminate) {
+        Value = null;
+      } else if (Checked) {
         Value = getCheckedValue();
       } else {
         Value = getUncheckedValue();
