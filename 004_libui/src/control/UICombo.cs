@@ -110,7 +110,7 @@ namespace lib.ui.control
             ClientLib.showMessage(this, ClientInfo.msg("Error.NullFieldValue"));
           } // if
           // a valid value must be in list
-          if (valueInList) {
+          if (!e.Cancel && valueInList) {
             if (NotInList || findSelectedRow() == null) {
               e.Cancel = true;
               ClientLib.showMessage(this, ClientInfo.msg("Error.InvalidFieldValue"));
