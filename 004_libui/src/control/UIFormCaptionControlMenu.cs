@@ -101,6 +101,13 @@ namespace lib.ui.control {
             if (form == null) return;
             
             if (parents.Contains(form)) parents.Remove(form);
+
+            if (UIMainForm.activeMainForm != null) {
+                UIMainForm.activeMainForm.SizeChanged -= new EventHandler(parent_Refresh);
+                UIMainForm.activeMainForm.VisibleChanged -= new EventHandler(parent_Refresh);
+                UIMainForm.activeMainForm.Move -= new EventHandler(parent_Refresh);
+            }
+            if (!this.IsDisposed) this.Dispose();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -134,11 +141,13 @@ namespace lib.ui.control {
             Library.debugOut(this, a_msg, a_param);
         }
 
+        private static readonly Font captionFont = new Font("System",6.0f,FontStyle.Regular);
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void ControlSetup(Control control) {
             control.Width = System.Windows.Forms.SystemInformation.CaptionButtonSize.Width;
             control.Height = System.Windows.Forms.SystemInformation.CaptionButtonSize.Height;
-            control.Font = new Font("System",6.0f,FontStyle.Regular);
+            control.Font = captionFont;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
