@@ -37,6 +37,7 @@ namespace lib.ui.control
 
         public void setAllRowsSelected(bool a_value)
         {
+            if (!a_value) SelectedItems.Clear();
             for (int i = 0; i < RowCount; i++)
             {
                 if (a_value) SelectedItems.Add(i);
