@@ -77,7 +77,7 @@ namespace lib.ui.control
 		[MethodImpl(MethodImplOptions.NoInlining)]
         private void debugOut(object a_msg, params object[] a_param)
         {
-            lib.util.Library.debugOut(this, string.Format(a_msg.ToString(), a_param));
+            lib.util.Library.debugOut(this, (a_param == null || a_param.Length == 0) ? a_msg.ToString() : string.Format(a_msg.ToString(), a_param));
         }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
