@@ -47,7 +47,7 @@ namespace lib.ui.control
 				if ((v&alt) == alt) v-=alt;
 				cbCtrl.Checked = (v&ctrl) == ctrl;
 				if ((v&ctrl) == ctrl) v-=ctrl;
-				comboKey.Text = toKeyText(v);
+				comboKey.SelectedIndex = comboKey.FindStringExact(toKeyText(v));
 			}
 		}
 		#endregion Public
