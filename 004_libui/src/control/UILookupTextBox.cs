@@ -292,7 +292,7 @@ namespace lib.ui.control
                     sParam.lookupGenerateMode = SqlParameterRow.LookupGenerateMode.CODE;
                     //build a parameter row
                     ParameterRow param = new ParameterRow();
-                    param.addParameter(ValueMember, (string)Value);
+                    param.addParameter(ValueMember, Value.ToString());
                     param.addParameter(lookupParameter);
                     constructParameterRow(param);
                     DataTable table = ClientInfo.lookupTable(lookupKey, param, sParam);
@@ -310,7 +310,7 @@ namespace lib.ui.control
                         {
                             for(int i=0 ; i<table.Rows.Count ; i++)
                             {
-                                if(table.Rows[i][ValueMember].ToString() == (string)Value)
+                                if(table.Rows[i][ValueMember].ToString() == Value.ToString())
                                 {
                                     row = table.Rows[i];
                                 }
@@ -442,6 +442,7 @@ namespace lib.ui.control
                         else
                         {
                             row = showLookup(null, table, false);
+                            return row == null;
                         }
                         //update value
                         if(!updateValueFromLookup(row))
