@@ -274,17 +274,17 @@ namespace lib.ui.control
 
                 if (this.Keys000 != null && Keys000.Contains(key.ToString()))
                 {
-                    appendText("000");  e.Handled = true;
+                    appendText("000");  e.Handled = true; e.SuppressKeyPress = true;
 
                 }
                 else if (this.Keys000000 != null && Keys000000.Contains(key.ToString()))
                 {
-                    appendText("000000");  e.Handled = true;
+                    appendText("000000");  e.Handled = true; e.SuppressKeyPress = true;
 
                 }
                 else if (this.Keys000000000!= null && Keys000000000.Contains(key.ToString()))
                 {
-                    appendText("000000000");  e.Handled = true;
+                    appendText("000000000");  e.Handled = true; e.SuppressKeyPress = true;
                 }
             }
             //////// enable fast thousand ///////////
