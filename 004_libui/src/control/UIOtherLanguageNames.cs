@@ -87,22 +87,26 @@ namespace lib.ui.control
             {
                 if (this.multipleLines)
                 {
-                    form.UIViewOtherLanguageRemark frmOtherLanguageNames = new lib.ui.form.UIViewOtherLanguageRemark();
-                    frmOtherLanguageNames.loadNames(this.Value);
-
-                    if (frmOtherLanguageNames.ShowDialog() == DialogResult.OK)
+                    using (form.UIViewOtherLanguageRemark frmOtherLanguageNames = new lib.ui.form.UIViewOtherLanguageRemark())
                     {
-                        this.Value = frmOtherLanguageNames.saveNamesToXml();
+                        frmOtherLanguageNames.loadNames(this.Value);
+
+                        if (frmOtherLanguageNames.ShowDialog() == DialogResult.OK)
+                        {
+                            this.Value = frmOtherLanguageNames.saveNamesToXml();
+                        }
                     }
                 }
                 else
                 {
-                    form.UIViewOtherLanguageNames frmOtherLanguageNames = new lib.ui.form.UIViewOtherLanguageNames();
-                    frmOtherLanguageNames.loadNames(this.Value);
-
-                    if (frmOtherLanguageNames.ShowDialog() == DialogResult.OK)
+                    using (form.UIViewOtherLanguageNames frmOtherLanguageNames = new lib.ui.form.UIViewOtherLanguageNames())
                     {
-                        this.Value = frmOtherLanguageNames.saveNamesToXml();
+                        frmOtherLanguageNames.loadNames(this.Value);
+
+                        if (frmOtherLanguageNames.ShowDialog() == DialogResult.OK)
+                        {
+                            this.Value = frmOtherLanguageNames.saveNamesToXml();
+                        }
                     }
                 }
             }
