@@ -126,10 +126,11 @@ namespace lib.ui.control {
         }
 
         private void btnSet_Click(object sender, System.EventArgs e) {
-            UIShortcutKeyEditView dlg = new UIShortcutKeyEditView();
-            if (dlg.ShowDialog(ClientLib.findForm(this)) == DialogResult.OK) {
-                Keys key_code = dlg.shortcutKey;
-                this.txtShortcut.Value = Library.keyCodeToText(key_code);
+            using (UIShortcutKeyEditView dlg = new UIShortcutKeyEditView()) {
+                if (dlg.ShowDialog(ClientLib.findForm(this)) == DialogResult.OK) {
+                    Keys key_code = dlg.shortcutKey;
+                    this.txtShortcut.Value = Library.keyCodeToText(key_code);
+                }
             }
         }
 
