@@ -316,8 +316,14 @@ namespace lib.ui.control
 				map[ child.id ] = child ;
 			}
 
-			// The tree is cleared only after all nodes were built, so a failure while reading
-			// columns in the first pass leaves the old tree in place.
+			foreach( DataRow row in a_table.Rows )
+			{
+				String parent_id = row[ bindingParentIdMember ].ToString() ;
+				if( ! Library.isEmpty( parent_id ) && ! map.Contains( parent_id ) ) throw new Exception("Parent Node cannot be found : " + parent_id ) ;
+			}
+
+			// The tree is cleared only after all nodes were built and all parents were found, so a
+			// failure while reading columns or finding a parent leaves the old tree in place.
 			this.resetTree() ;
 
 			foreach( DataRow row in a_table.Rows )
@@ -339,8 +345,8 @@ namespace lib.ui.control
 					}
 					else
 					{
-						// A parent id with no row throws while the tree is already cleared and
-						// partly filled, and the old map stays in nodes.
+						// A parent id with no row was already refused before the tree was
+						// cleared, so this is not reached.
 						throw new Exception("Parent Node cannot be found : " + parent_id ) ;
 					}
 				}
