@@ -161,6 +161,7 @@ namespace lib.ui.design
             mouseDownLocation = new Point( e.X , e.Y );
             // The outline takes the control's size so it shows the full area being moved.
             movingItem.Size = this.control.Size;
+            movingItem.Location = this.control.Location;
         }
 
 
