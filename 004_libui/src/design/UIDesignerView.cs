@@ -351,7 +351,14 @@ namespace lib.ui.design
 			IList controls = Library.findControlsByTag(this);
 			UIDesignerViewVisibleControl control = new UIDesignerViewVisibleControl(controls);
 			UIForm form = UIForm.createDialog(control);
-			form.ShowDialog(ClientLib.findForm(this));
+			try
+			{
+				form.ShowDialog(ClientLib.findForm(this));
+			}
+			finally
+			{
+				form.Dispose();
+			}
 		}
 		
 
