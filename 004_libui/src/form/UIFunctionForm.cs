@@ -50,9 +50,18 @@ namespace lib.ui.form
 			InitializeComponent();
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			if(disposing && components != null)
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
 		public bool toolBarVisible
 		{
-			get { return toolBar.Visible; }
+			get { return toolBar != null && toolBar.Visible; }
 		}
 
 		/// <summary>
@@ -61,7 +70,8 @@ namespace lib.ui.form
 		/// </summary>
 		public void setToolbarVisible(bool a_visible)
 		{
-			toolBar.Visible = a_visible;
+			if(toolBar != null) toolBar.Visible = a_visible;
+			else a_visible = false;
 			if(view != null)
 			{
 				int toolBarH = TOOL_BAR_HEIGHT;
