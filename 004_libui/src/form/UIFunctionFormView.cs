@@ -568,12 +568,14 @@ namespace lib.ui.form
             try
             {
                 Form f = this.FindForm();
-                UIViewMessageBoxInput dialog = new UIViewMessageBoxInput();
-                dialog.messageText = ClientInfo.msg("Error.NullValue", "=UIFunctionFormView.FontSize") + " (8-36)";
-                dialog.inputDecimal = (decimal)(f.Font.Size);
-                if (dialog.ShowDialog(this) == DialogResult.OK)
+                using (UIViewMessageBoxInput dialog = new UIViewMessageBoxInput())
                 {
-                    this.scale_size = Library.toInt(dialog.inputDecimal);
+                    dialog.messageText = ClientInfo.msg("Error.NullValue", "=UIFunctionFormView.FontSize") + " (8-36)";
+                    dialog.inputDecimal = (decimal)(f.Font.Size);
+                    if (dialog.ShowDialog(this) == DialogResult.OK)
+                    {
+                        this.scale_size = Library.toInt(dialog.inputDecimal);
+                    }
                 }
             }
             catch (Exception exc)
