@@ -1,6 +1,6 @@
 /*
  * Captures a single key combination. KeyDown stores the full KeyData, meaning the key plus any
- * modifiers, in shortcutKey on every press, and the first KeyUp sets the host form's DialogResult
+ * modifiers, in shortcutKey on every press, and the first KeyUp after a KeyDown in this view sets the host form's DialogResult
  * to OK and disposes the form. The value read afterwards is therefore the last combination pressed
  * before any key was released; for example, holding Ctrl and pressing S leaves Keys.S |
  * Keys.Control. SendKeys.Flush drains queued messages both at construction and on Load, before
@@ -31,6 +31,7 @@ namespace lib.ui.form
 		/// Stays at its default value if the form closes without any KeyDown reaching this view.
 		/// </summary>
 		public Keys shortcutKey;
+		private bool keyDownSeen;
 
 		public UIShortcutKeyEditView()
 		{
@@ -88,11 +89,16 @@ namespace lib.ui.form
 		#endregion
 		private void UIShortcutKeyEditView_KeyUp(object sender, KeyEventArgs e)
 		{
+			if (!keyDownSeen)
+			{
+				return;
+			}
 			disposeForm(this);
 		}
 
 		private void UIShortcutKeyEditView_KeyDown(object sender, KeyEventArgs e)
 		{
+			keyDownSeen = true;
 			shortcutKey = e.KeyData;
 		}
 		
