@@ -4,8 +4,8 @@
  * so a change shows at once on whatever controls are attached. The button, link label and menu
  * item setters also move their click subscription from the old control to the new one. Clicks then
  * pass through performAction to onActionPerformed, which calls the subscribers only while the
- * action is both visible and enabled. The parameterless refresh covers the menu item, button and
- * toolbar button; the link label is updated only when it is assigned.
+ * action is both visible and enabled. The parameterless refresh covers the menu item, button,
+ * toolbar button and link label.
  */
 using System;
 using System.Windows.Forms;
@@ -271,6 +271,7 @@ namespace lib.ui.form
 			this.setControlProperties( this.menuItem ) ;
 			this.setControlProperties( this.button ) ;
 			this.setControlProperties( this.toolBarButton ) ;
+			this.setControlProperties( this.linkLabel ) ;
 		}
 		
 		private void setControlProperties( MenuItem menuitem )
