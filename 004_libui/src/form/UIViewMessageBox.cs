@@ -129,7 +129,7 @@ namespace lib.ui.form
 			{
 				// A bare "\n", as in "a\nb", becomes Environment.NewLine so the multiline text box
 				// shows a real line break.
-				txtBoxMessage.Text = value.Replace("\r\n",Environment.NewLine).Replace("\n",Environment.NewLine);
+				txtBoxMessage.Text = value.Replace("\r\n","\n").Replace("\n",Environment.NewLine);
 			}
 		}
 
