@@ -31,14 +31,14 @@ namespace lib.util
         {
             lock (this)
             {
-                bool flag = false;
+                bool isFirst = false;
                 if (this.pendingItem == null)
                 {
                     this.pendingItem = new Hashtable();
-                    flag = true;
+                    isFirst = true;
                 }
                 this.pendingItem[a_key] = a_item;
-                if (flag)
+                if (isFirst)
                 {
                     this.requestRun();
                 }
@@ -122,11 +122,11 @@ namespace lib.util
                         if (!this.quit)
                         {
                             DateTime now = DateTime.Now;
-                            foreach (object obj2 in dictionary.Values)
+                            foreach (object item in dictionary.Values)
                             {
                                 try
                                 {
-                                    this.func(obj2);
+                                    this.func(item);
                                 }
                                 catch (Exception itemException)
                                 {
@@ -136,7 +136,7 @@ namespace lib.util
                             double elapsed = (DateTime.Now - now).TotalMilliseconds;
                             if (elapsed > 500.0)
                             {
-                                this.debugOut(string.Concat(new object[] { "process KeyItem count = ", dictionary.Values.Count, ",t=", elapsed }), new object[0]);
+                                this.debugOut("process KeyItem count = " + dictionary.Values.Count + ",t=" + elapsed);
                             }
                         }
                         if (this.interval > 0)
@@ -169,7 +169,7 @@ namespace lib.util
             }
             else
             {
-                this.debugOut("key item process already started", new object[0]);
+                this.debugOut("key item process already started");
             }
         }
     }

@@ -20,8 +20,8 @@ namespace lib.util
                 }
                 else
                 {
-                    int num = (int)this.data[a_key];
-                    this.data[a_key] = num + 1;
+                    int count = (int)this.data[a_key];
+                    this.data[a_key] = count + 1;
                 }
             }
         }
@@ -64,8 +64,8 @@ namespace lib.util
             {
                 if (this.data.Contains(a_key))
                 {
-                    int num = (int)this.data[a_key];
-                    this.data[a_key] = (num > 0) ? (num - 1) : 0;
+                    int count = (int)this.data[a_key];
+                    this.data[a_key] = (count > 0) ? (count - 1) : 0;
                 }
             }
         }
