@@ -1,5 +1,5 @@
 /*
- * Desktop work (issue 10) through the program's own code against the stand-in server: the window's context menu
+ * Desktop work through the program's own code against the stand-in server: the window's context menu
  * and the grid's, desktop profiles (save, load, clear, at login and at quit), today's news at login and from the
  * menu, sending and deleting today's news with the alert reaching only the named clients, and the server clock.
  */
@@ -147,7 +147,7 @@ namespace tests
 			Assert.Equal(1, l_boxes);
 			Assert.Equal(14, l_form.view.scale_size);
 			Assert.Equal(14f, l_form.Font.Size);
-			// the grid's headers grow with its rows, so their text stays drawn (issue 24)
+			// the grid's headers grow with its rows, so their text stays drawn
 			UIGrid l_grid = find<UIGrid>(l_form, "grid");
 			Assert.True(l_grid.ColumnHeadersHeight >= l_grid.RowTemplate.Height, l_grid.ColumnHeadersHeight + " for rows " + l_grid.RowTemplate.Height + " high");
 			Assert.False(l_menu[8].Enabled);
@@ -338,7 +338,7 @@ namespace tests
 			find<Button>(l_view, "btnRefreshNews").PerformClick();
 			UIGrid l_grid = find<UIGrid>(l_view, "gridNews");
 			DataTable l_list = ((DataSet)l_grid.DataSource).Tables["today_news"];
-			// the tick, written into the record as a click does, is drawn (issue 24)
+			// the tick, written into the record as a click does, is drawn
 			Bitmap l_unticked = drawn(l_grid);
 			l_list.Select("subject = 'Staff meeting'")[0]["action"] = "Y";
 			Assert.False(samePixels(l_unticked, drawn(l_grid)));

@@ -1,5 +1,5 @@
 /*
- * Excel export of report data (issue 5): lib.util.ExcelLib with UIViewReport's own formatter, read back through NPOI.
+ * Excel export of report data: lib.util.ExcelLib with UIViewReport's own formatter, read back through NPOI.
  */
 using System.Data;
 using System.IO;

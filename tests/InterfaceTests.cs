@@ -1,5 +1,5 @@
 /*
- * Interface files (issue 12) through the screens' own code against the stand-in server: import items
+ * Interface files through the screens' own code against the stand-in server: import items
  * uploaded, processed (rows in error kept back) and exported by UIViewInterfaceFile, the timed import
  * and export of UIViewInterfaceFileScheduler, the one-file upload dialog of ViewInterfaceFileUpload and
  * the upload preview.
@@ -221,7 +221,7 @@ namespace tests
 			Assert.True(find<Button>(l_clean, "btnUpload").Enabled);
 			Assert.DoesNotContain("T9201", l_before);
 			Assert.Contains("T9201," + today.ToString("yyyy-MM-dd") + ",A011,0001,1000,80", exported(Path.Combine(dir, "after.csv"), "trade_export"));
-			// the previews only check: the one process alone writes its log row (issue 23)
+			// the previews only check: the one process alone writes its log row
 			Assert.Equal(0, l_logged_by_previews);
 			Assert.Equal(1, testLogRows());
 		}

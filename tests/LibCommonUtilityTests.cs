@@ -369,7 +369,7 @@ namespace tests
 		}
 
 		// logout hands the console back (Library.closeConsoleWriter) while objects whose finalizers log are still
-		// alive, as the client's browser views are: the program must still exit cleanly when they run at exit (issue 17)
+		// alive, as the client's browser views are: the program must still exit cleanly when they run at exit
 		[Fact]
 		public void A_program_whose_finalizers_log_after_closeConsoleWriter_exits_with_code_0()
 		{

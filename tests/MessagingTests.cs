@@ -1,5 +1,5 @@
 /*
- * Messaging (issue 13) through the screens' own code against the stand-in server: e-mail and fax sent
+ * Messaging through the screens' own code against the stand-in server: e-mail and fax sent
  * by the server's services into its spool, a document sent by template over SMTP to the server's
  * listener, the dial hook and the browser view.
  */

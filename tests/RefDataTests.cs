@@ -1,5 +1,5 @@
 /*
- * Reference data (issue 9) through the screens' own code against the stand-in server: currencies, code
+ * Reference data through the screens' own code against the stand-in server: currencies, code
  * tables of one type and the code table editor, system settings with the shortcut-key editor, system
  * features, the database backup and the lookup dialog in its three modes.
  */
@@ -191,7 +191,7 @@ namespace tests
 		}
 
 		// the save key pressed while a box still holds its edit (the value reaches the record only when the
-		// box is validated), after two boxes were ticked: every value is saved (issue 21)
+		// box is validated), after two boxes were ticked: every value is saved
 		[Fact]
 		public void saveKeyStoresTheEditOfTheFocusedBoxAndEveryTickedBox()
 		{
@@ -213,7 +213,7 @@ namespace tests
 		}
 
 		// the save key pressed while a grid cell is in edit, a key message to the cell's editor, stores the typed
-		// text as the toolbar Save does (issue 29); F12 stands for it, as no test can hold down Ctrl
+		// text as the toolbar Save does; F12 stands for it, as no test can hold down Ctrl
 		[Fact]
 		public void saveKeyStoresTheTextOfTheGridCellInEdit()
 		{
@@ -302,7 +302,7 @@ namespace tests
 			DataTable l_dest = new DataTable("ccy");
 			l_dest.Columns.Add("ccy");
 			l_dest.Columns.Add("name");
-			// the row already present is the lookup's first (issue 20)
+			// the row already present is the lookup's first
 			string l_first = ClientInfo.lookupTable("CCY", null, null).Rows[0]["ccy"].ToString();
 			l_dest.Rows.Add(l_first, "");
 			DataRow[] l_added = null;

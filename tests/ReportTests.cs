@@ -1,5 +1,5 @@
 /*
- * Reports (issue 11) through the screens' own code against the stand-in server: a report from the menu with
+ * Reports through the screens' own code against the stand-in server: a report from the menu with
  * its criteria, sort, preview and saved files; the Excel export; the criteria checks; print and save hidden
  * per user; the saved report viewer; report job items; the job runner with its e-mail and log.
  */
@@ -240,7 +240,7 @@ namespace tests
 			l_card.EndEdit();
 		}
 
-		// a code typed into a lookup criterion is taken as the one picked with "..." is; an unknown one is refused (issue 20)
+		// a code typed into a lookup criterion is taken as the one picked with "..." is; an unknown one is refused
 		[Fact]
 		public void codeTypedIntoALookupCriterionIsTakenAndAnUnknownOneRefused()
 		{
@@ -265,7 +265,7 @@ namespace tests
 			Assert.Contains("Error.InvalidValue", Assert.ThrowsAny<Exception>(() => UIViewReport.createReportParam("RPT.CaccStockPosition", l_table)).ToString());
 			l_criteria["a_cut_off_time"] = "17:30:00";
 			ReportParam l_param = UIViewReport.createReportParam("RPT.CaccStockPosition", l_table);
-			// the date emptied in the criteria card as a user does: typed away and left (issue 20)
+			// the date emptied in the criteria card as a user does: typed away and left
 			typeInCard(l_view, 0, "");
 			Exception l_error = Assert.ThrowsAny<Exception>(() => UIViewReport.createReportParam("RPT.CaccStockPosition", l_table));
 			l_main.Dispose();
@@ -278,7 +278,7 @@ namespace tests
 		}
 
 		// the preview's Print, its dialog answered OK, on the CUPS PDF printer that stands in for the printer (stubs/printer,
-		// set up by .ci/run): the printed report lands as a PDF file in ~/PDF (issue 22)
+		// set up by .ci/run): the printed report lands as a PDF file in ~/PDF
 		[Fact]
 		public void previewPrintsTheReportOnThePrinter()
 		{

@@ -1,5 +1,5 @@
 /*
- * Security administration (issue 8) through the screens' own code against the stand-in server: the own
+ * Security administration through the screens' own code against the stand-in server: the own
  * password change (from the menu and forced at login), the lock screen, users, password reset, user groups,
  * password policy and forced logout.
  */
@@ -396,7 +396,7 @@ namespace tests
 			security.setPassword("DEFAULT", "T17", "policy345");
 		}
 
-		// the ticks of Users, User Groups and Password Policy are stored as the Y the server and the screens read (issue 18)
+		// the ticks of Users, User Groups and Password Policy are stored as the Y the server and the screens read
 		[Fact]
 		public void ticksOfUsersGroupsAndPolicyAreStoredAsYAndTakeEffect()
 		{
@@ -454,7 +454,7 @@ namespace tests
 			}
 		}
 
-		// a user saved without its code is refused, and nothing is written, as a database that keeps its keys does (issue 19)
+		// a user saved without its code is refused, and nothing is written, as a database that keeps its keys does
 		[Fact]
 		public void userSavedWithoutItsCodeIsRefusedAndNothingIsWritten()
 		{

@@ -1,5 +1,5 @@
 /*
- * The start of the program (issue 7) through its own classes: the startup's catalogue and lookup files, the
+ * The start of the program through its own classes: the startup's catalogue and lookup files, the
  * login screen refusing a wrong password through the stand-in server (J1), the station dialog (J2), the upgrade (J3), and the main
  * window's menu with a password-protected function, the virtual desktops and Exit (J4, J6, J12).
  */
@@ -87,7 +87,7 @@ namespace tests
 			Assert.Equal("No more than 2 windows of this function can be open.", ClientInfo.msg("Error.ExceedMaxWindow", "2"));
 			Assert.Equal("Login", Library.msg("big5", "Btn.Login"));
 			Assert.Equal("No.Such.Key", ClientInfo.msg("No.Such.Key"));
-			// every "=Key" text of the screens has its entry (issue 23)
+			// every "=Key" text of the screens has its entry
 			string l_catalogue = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "setup/Messages.xml"));
 			string l_src = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../004_libui/src");
 			foreach (string l_file in Directory.GetFiles(l_src, "*.cs", SearchOption.AllDirectories))
@@ -127,7 +127,7 @@ namespace tests
 			Assert.Equal(1, l_boxes);
 			Assert.False(l_form.IsDisposed);
 
-			// the station dialog left with Cancel keeps the station the login sends (issue 23)
+			// the station dialog left with Cancel keeps the station the login sends
 			LinkLabel l_station_link = (LinkLabel)find(l_view, "labelStation");
 			answering(DialogResult.Cancel, f => { find(f, "txtStation").Text = "ST77"; ((Button)find(f, "btnCancel")).PerformClick(); },
 				() => typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(l_station_link, new object[] { new LinkLabelLinkClickedEventArgs(null) }));

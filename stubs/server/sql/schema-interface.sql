@@ -1,4 +1,4 @@
--- Stand-in application server, interface files area (issue 12): import items (upload_setting), export items
+-- Stand-in application server, interface files area: import items (upload_setting), export items
 -- (download_setting, download_param), the interface log, the target tables trade and cash_move, and per
 -- target a staging table upload_<target> (sortorder = file row, error_msg, the file's columns as text) with
 -- two views: upload_<target>_check (the row's error) and upload_<target>_post (the target's columns of the

@@ -1,4 +1,4 @@
--- Stand-in application server, reports area (issue 11): the cash and stock account movements that the
+-- Stand-in application server, reports area: the cash and stock account movements that the
 -- seeded reports obmeno.report.RptCaccCashPosition and RptCaccStockPosition read. Runs after schema.sql.
 
 create table cacc_cash_txn (

@@ -1,4 +1,4 @@
--- Stand-in application server, interface files area (issue 12): import and export items, an export parameter
+-- Stand-in application server, interface files area: import and export items, an export parameter
 -- and a few trades and cash movements of today. Runs after seed.sql.
 -- UIViewInterfaceFileUploadProcess is a dialog of ViewInterfaceFileUpload (it needs the item's row), not a menu function.
 delete from sys_function where menu_id = 'M5.4';

@@ -1,4 +1,4 @@
--- Stand-in application server, reports area (issue 11): report criteria and sorts, account movements,
+-- Stand-in application server, reports area: report criteria and sorts, account movements,
 -- a report job with its items. Runs after seed.sql; dates are relative to the day the database is made.
 
 -- Cash Position: a date range (MTHBEGIN .. SYSDATE) and a currency lookup ((All) when empty)

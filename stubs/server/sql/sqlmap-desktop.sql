@@ -1,4 +1,4 @@
--- Stand-in application server: key -> SQL of the desktop area (issue 10): desktop profiles (user_setting; the
+-- Stand-in application server: key -> SQL of the desktop area: desktop profiles (user_setting; the
 -- default profile has no profile_name) and today's news. Format as in sqlmap.sql.
 
 --@ UIViewUserDesktopProfile.GetProfile

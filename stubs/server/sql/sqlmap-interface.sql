@@ -1,4 +1,4 @@
--- Stand-in application server, interface files area (issue 12): keys of UIViewInterfaceFile, ViewInterfaceFileUpload,
+-- Stand-in application server, interface files area: keys of UIViewInterfaceFile, ViewInterfaceFileUpload,
 -- UIViewInterfaceFileUploadProcess and UIViewUploadPreview, and the scripts runFoxScript runs (script:<program>).
 -- {table_name} is an import item's upload_program: script:<it> loads the file into upload_<it>, whose rows the
 -- processing checks (upload_<it>_check) and posts into <it> (upload_<it>_post). ignore_error: Y posts the rows

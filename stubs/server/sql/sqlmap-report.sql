@@ -1,4 +1,4 @@
--- Stand-in application server, reports area (issue 11): report SQL (report:KEY, ORDER BY from report_sort
+-- Stand-in application server, reports area: report SQL (report:KEY, ORDER BY from report_sort
 -- through {sort}), the report job item control, the job runner's keys and the lookups the report screens use.
 -- Figures are total(), always real: a column typed by a whole first row would cut the fractions of the rest.
 
