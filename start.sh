@@ -5,8 +5,8 @@
 set -e
 cd "$(dirname "$0")"
 ROOT=$(pwd)
-BIN=$ROOT/001_obmeno/bin/Debug
-[ -f "$BIN/obmeno.exe" ] || dotnet build "$ROOT/001_obmeno/obmeno.csproj"
+BIN=$ROOT/obmeno/bin/Debug
+[ -f "$BIN/obmeno.exe" ] || dotnet build "$ROOT/obmeno/obmeno.csproj"
 
 # the printer's stand-in (a CUPS PDF printer) when no printer is installed and this user may set one up
 [ "$(id -u)" -ne 0 ] || sh "$ROOT/stubs/printer/setup.sh"

@@ -89,7 +89,7 @@ namespace tests
 			Assert.Equal("No.Such.Key", ClientInfo.msg("No.Such.Key"));
 			// every "=Key" text of the screens has its entry
 			string l_catalogue = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "setup/Messages.xml"));
-			string l_src = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../004_libui/src");
+			string l_src = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../lib.ui/src");
 			foreach (string l_file in Directory.GetFiles(l_src, "*.cs", SearchOption.AllDirectories))
 				foreach (System.Text.RegularExpressions.Match l_key in System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(l_file), "\"=([\\w.?()]+)\""))
 					Assert.True(l_catalogue.Contains("<key>" + l_key.Groups[1].Value + "</key>"), l_key.Value + " in " + l_file);

@@ -4,7 +4,7 @@
 #   database, files and spool under stubs/server/var; other options as in src/Program.cs, e.g. --init)
 set -e
 here=$(cd "$(dirname "$0")" && pwd)
-if [ ! -f "$here/bin/standin-server.exe" ] || [ -n "$(find "$here/src" "$here/sql" "$here/files" "$here/../../003_lib/src" -newer "$here/bin/standin-server.exe" -type f | head -1)" ]; then
+if [ ! -f "$here/bin/standin-server.exe" ] || [ -n "$(find "$here/src" "$here/sql" "$here/files" "$here/../../lib.common/src" -newer "$here/bin/standin-server.exe" -type f | head -1)" ]; then
   dotnet build "$here/standin-server.csproj" -nologo -v q
 fi
 exec mono "$here/bin/standin-server.exe" --port 17001 --bc-port 17002 --smtp-port 17025 \
