@@ -28,18 +28,18 @@ namespace lib.ui.control
 		{
 			get
 			{
-				int ctrl = 131072;
-				int alt = 262144;
+				int ctrl = (int)Keys.Control;
+				int alt = (int)Keys.Alt;
 				// Empty or unparsable combo text yields Keys.None, leaving only the modifier
-				// amounts. For example, "A" with Ctrl checked gives (int)Keys.A + 131072.
+				// amounts. For example, "A" with Ctrl checked gives (int)Keys.A + (int)Keys.Control.
 				return (int)toKeyCode(comboKey.Text)
 					+ (cbAlt.Checked ? alt : 0)
 					+ (cbCtrl.Checked ? ctrl : 0);
 			}
 			set
 			{
-				int ctrl = 131072;
-				int alt = 262144;
+				int ctrl = (int)Keys.Control;
+				int alt = (int)Keys.Alt;
 				int v = Convert.ToInt32(value);
 				// Each flag is tested and then subtracted in turn, so only the bare key code
 				// reaches toKeyText.
