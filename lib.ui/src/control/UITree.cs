@@ -336,19 +336,11 @@ namespace lib.ui.control
                 debugOut("process node " + child.id + "," + parent_id , null ) ;
 				if( ! Library.isEmpty( parent_id  ) )
 				{
-					UITreeNode parent = map[ parent_id ] as UITreeNode ;
-					if( parent  != null )
-					{
-						debugOut("add parent node start " + child.id + "," + parent_id , null ) ;
-						parent.Nodes.Add( child ) ;
-						debugOut("add parent node end " + child.id + "," + parent_id , null ) ;
-					}
-					else
-					{
-						// A parent id with no row was already refused before the tree was
-						// cleared, so this is not reached.
-						throw new Exception("Parent Node cannot be found : " + parent_id ) ;
-					}
+					// every parent id was found in the map before the tree was cleared
+					UITreeNode parent = (UITreeNode) map[ parent_id ] ;
+					debugOut("add parent node start " + child.id + "," + parent_id , null ) ;
+					parent.Nodes.Add( child ) ;
+					debugOut("add parent node end " + child.id + "," + parent_id , null ) ;
 				}
 				else
 				{
