@@ -441,6 +441,7 @@ namespace tests
 				fixture.login("T19A", "allfunc1");
 				Assert.NotEmpty(security.getUserAccessFunction("eng").Select("func_code = 'SEC.ForceLogout'"));
 				ClientInfo._disableReportPrint = null;
+				Assert.NotEqual("Y", ClientInfo.DisableReportPrint);
 				Assert.Equal("Y", ClientInfo.DisableReportSave);
 				fixture.login("T19", "member19");
 				Assert.NotEmpty(security.getUserAccessFunction("eng").Select("func_code = 'SEC.ForceLogout'"));

@@ -407,8 +407,8 @@ namespace lib.info {
                     t_row.addParameter( "a_user_code", CurrentLogonUser);
                     DataTable t_table = ClientInfo.CurrentDBEngine.retrieveTable( "SecurityService.GetUser", t_row);
                     if (t_table.Rows.Count > 0) {
-                        _disableReportPrint = t_table.Rows[0]["disableReportPrint"].ToString();
-                        _disableReportSave = t_table.Rows[0]["disableReportSave"].ToString();
+                        _disableReportPrint = t_table.Rows[0]["disable_report_print"].ToString();
+                        _disableReportSave = t_table.Rows[0]["disable_report_save"].ToString();
                     } else {
                         _disableReportPrint = "N";
                         _disableReportSave = "N";

@@ -22,8 +22,7 @@ select code_table_key, description, value_1, value_2, value_3, value_4 from code
 where code_table_type = :code_table_type order by code_table_key
 
 --@ SecurityService.GetUser
-select user_code, name, disable_report_print disableReportPrint, disable_report_save disableReportSave,
-  disable_report_print, disable_report_save
+select user_code, name, disable_report_print, disable_report_save
 from users where user_code = :a_user_code
 
 --@ security:Station
