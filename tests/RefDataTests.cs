@@ -121,6 +121,13 @@ namespace tests
 			save(l_view);
 			Assert.Equal("EUR", ClientInfo.CurrentDBEngine.retrieveTable("ClientInfo.GetBaseCcy", null).Rows[0]["ccy"]);
 			Assert.Equal(l_count + 1, ClientInfo.lookupTable("CCY", null, null).Rows.Count);
+			// with the exit warning on, closing the window on unsaved changes and answering No keeps it open
+			l_view.DataSetControl.displayExitBeforeSaveWarning = true;
+			l_ccy.Select("ccy = 'JPY'")[0]["rate"] = 0.06m;
+			Form l_form = l_view.FindForm();
+			withDialogs(delegate(Form a_form) { a_form.DialogResult = DialogResult.No; }, delegate { l_form.Close(); });
+			Assert.False(l_form.IsDisposed);
+			l_view.DataSetControl.displayExitBeforeSaveWarning = false;
 			l_view.exitForm();
 		}
 

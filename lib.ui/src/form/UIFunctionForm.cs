@@ -312,10 +312,10 @@ namespace lib.ui.form
 		{
 			try
 			{
-				// The view receives its own CancelEventArgs, so the close is cancelled only when
-				// onBeforeExit throws, after the error has been reported.
+				// The view receives the form's CancelEventArgs, so its exit hook can keep the window open;
+				// the close is also cancelled when onBeforeExit throws, after the error has been reported.
 				if(view != null)
-					view.onBeforeExit(this, new CancelEventArgs());
+					view.onBeforeExit(this, e);
 			}
 			catch(Exception err)
 			{
